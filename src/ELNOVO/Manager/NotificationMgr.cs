@@ -1,0 +1,17 @@
+using UnityEngine;
+using Prj.Data;
+using Prj.Manager;
+using Prj.UI;
+using ELNOVO.Global;
+using ELNOVO.Manager;
+
+namespace ELNOVO.Manager
+{
+    public class NotificationMgr : MonoBehaviour
+    {
+
+
+
+
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty Unity template; it does nothing.
+/// </summary>
+public class NewBehaviourScript : MonoBehaviour {
+    // Use this for initialization
+    void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+}
