@@ -223,7 +223,7 @@ namespace Game
 			Vector3 initialPosition = new Vector3(-3f, Random.Range(22f, 26f), 0f);
 
 			Debug.Log("generateUFOObject >>");
-			Debug.Log(Util.Utility.getStackTrace());
+			Debug.Log(global::Util.Utility.getStackTrace());
 
 			return generateHostileObject(_o, initialVelocity, initialPosition);
 		}

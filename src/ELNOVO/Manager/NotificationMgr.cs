@@ -1,7 +1,6 @@
 using UnityEngine;
 using Prj.Data;
 using Prj.Manager;
-using Prj.UI;
 using ELNOVO.Global;
 using ELNOVO.Manager;
 

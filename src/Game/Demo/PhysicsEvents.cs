@@ -2,6 +2,8 @@ using UnityEngine;
 
 namespace Game.Demo
 {
+public delegate void PhysicsCollision2DEvent(GameObject _parent, PhysicsEvents _collisionCall, Collision2D _info);
+public delegate void PhysicsCollider2DEvent(GameObject _parent, PhysicsEvents _collisionCall, Collider2D _info);
 	/// <summary>
 	/// Forwards Unity's 2D physics callbacks as events so other objects can react without their own
 	/// MonoBehaviour.

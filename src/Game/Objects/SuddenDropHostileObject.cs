@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.Actions;
 
 namespace Game.Objects
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Game.Actions;
 using Game.Weaponry;
 
 namespace Game.Objects

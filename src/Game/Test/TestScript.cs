@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Game.Objects;
-using Game.ItemEffects;
 using Game.FX;
 using Game.Weaponry;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using BO.Global;
+using ELNOVO.Global;
 
 namespace Game.Tutorial
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using ELNOVO.Platform;
-using BO.Global;
+using ELNOVO.Global;
 using ELNOVO.Manager;
 using ELNOVO.Game;
 using Game;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using BO.Global;
+using ELNOVO.Global;
 using ELNOVO.Manager;
 using ELNOVO.Platform;
 

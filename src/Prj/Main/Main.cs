@@ -1,6 +1,5 @@
 using UnityEngine;
-using DataTable;
-using BO.Global;
+using ELNOVO.Global;
 using ELNOVO.Manager;
 using Prj.Popup;
 using Prj.Lobby;

@@ -3,7 +3,7 @@ using UnityEngine;
 using Prj.Networks;
 using Game;
 using Game.Challenge;
-using BO.Global;
+using ELNOVO.Global;
 using ELNOVO.Manager;
 using ELNOVO.util;
 
@@ -154,7 +154,7 @@ namespace Prj.Manager
         /// Reports whether every selected challenge is cleared. With bChange set, the selection is
         /// rebuilt whatever the result.
         /// </summary>
-        public bool CheckAllClearChallenges(bool bChange)       //리스트에 있는 도전과제 모두 클리어
+        public bool CheckAllClearChallenges(bool bChange = true)       //리스트에 있는 도전과제 모두 클리어
         {
             bool bShow = true;
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ELNOVO.Manager;
 
 #pragma warning disable
 

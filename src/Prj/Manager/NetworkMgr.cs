@@ -9,7 +9,8 @@ using Prj.Networks;
 using BestHTTP;
 using BestHTTP.Decompression.Zlib;
 using UnityEngine;
-using BO.Global;
+using ELNOVO.Global;
+using ELNOVO.Manager;
 
 
 #pragma warning disable

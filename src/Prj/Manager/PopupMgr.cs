@@ -1,8 +1,7 @@
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 using System.Collections.Generic;
-using DataTable;
-using BO.Global;
+using ELNOVO.Global;
 using ELNOVO.Manager;
 using ELNOVO.util;
 using Prj.Popup;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using BO.Global;
+using ELNOVO.Global;
 using ELNOVO.Manager;
 
 #pragma warning disable

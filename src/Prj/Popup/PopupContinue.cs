@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BO.Global;
+using ELNOVO.Global;
 using ELNOVO.Game;
 using ELNOVO.Manager;
 using Prj.Networks;

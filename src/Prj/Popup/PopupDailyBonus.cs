@@ -23,13 +23,13 @@ namespace Prj.Popup
 
             // Captured at show time so the claim animates the slot shown, even after InitSelect
             // advances the day.
-            iToday = Prj.BO.Global.GLOBAL.iRewardDay;
+            iToday = ELNOVO.Global.GLOBAL.iRewardDay;
             for(int i = 0; i < rDay.Length; i++)
             {
-                rDay[i].Init(Prj.BO.Global.GLOBAL.iRewardDay, i);
+                rDay[i].Init(ELNOVO.Global.GLOBAL.iRewardDay, i);
             }
 
-            lbCoin.text = Prj.BO.util.Utils.formatNumber2(ELNOVO.Global.GLOBAL.iCoin);
+            lbCoin.text = ELNOVO.util.Utils.formatNumber2(ELNOVO.Global.GLOBAL.iCoin);
             gContinue.SetActive(false);
             bAleadyGet = false;
         }
@@ -112,9 +112,9 @@ namespace Prj.Popup
                 Prj.Manager.EffMgr.Inst.StartCoinEff();
             }
 
-            if (Prj.BO.Global.GLOBAL.bFirstSession)
+            if (ELNOVO.Global.GLOBAL.bFirstSession)
             {
-                Prj.BO.Platform.Analytics.Inst.onFirstDailyBonus();
+                ELNOVO.Platform.Analytics.Inst.onFirstDailyBonus();
             }
         }
 
@@ -130,7 +130,7 @@ namespace Prj.Popup
 
 
             // On these days the day counter, coin total and date are left unchanged here.
-            if (Prj.BO.Global.GLOBAL.iRewardDay == 0 || Prj.BO.Global.GLOBAL.iRewardDay == 6)
+            if (ELNOVO.Global.GLOBAL.iRewardDay == 0 || ELNOVO.Global.GLOBAL.iRewardDay == 6)
             {
                 GameObject.Find("Lobby").GetComponent<Prj.Lobby.LobbyMgr>().TouchGoGacha(true);
 
@@ -139,29 +139,29 @@ namespace Prj.Popup
             else
             {
                 
-                Debug.Log("GLOBAL.bDailyRewardShow 3 : " + Prj.BO.Global.GLOBAL.bDailyRewardShow);
+                Debug.Log("GLOBAL.bDailyRewardShow 3 : " + ELNOVO.Global.GLOBAL.bDailyRewardShow);
                 // Example: 1,000 coins on day 2 becomes 1,200 coins and day 3.
-                Prj.BO.Global.GLOBAL.iCoin = Prj.BO.Global.GLOBAL.iCoin + 200;
-                Prj.BO.Global.GLOBAL.iRewardDay = Prj.BO.Global.GLOBAL.iRewardDay + 1;
-                Prj.BO.Global.GLOBAL.iRewardAllDay = Prj.BO.Global.GLOBAL.iRewardAllDay + 1;
+                ELNOVO.Global.GLOBAL.iCoin = ELNOVO.Global.GLOBAL.iCoin + 200;
+                ELNOVO.Global.GLOBAL.iRewardDay = ELNOVO.Global.GLOBAL.iRewardDay + 1;
+                ELNOVO.Global.GLOBAL.iRewardAllDay = ELNOVO.Global.GLOBAL.iRewardAllDay + 1;
                 //최조 다음 무료 보상까지 20개 채우기
-                Prj.BO.Global.GLOBAL.iRewardCoin = 20;
+                ELNOVO.Global.GLOBAL.iRewardCoin = 20;
 
                 // Wraps after day 6, giving a seven-day cycle 0..6.
-                if (Prj.BO.Global.GLOBAL.iRewardDay > 6)
-                    Prj.BO.Global.GLOBAL.iRewardDay = 0;
+                if (ELNOVO.Global.GLOBAL.iRewardDay > 6)
+                    ELNOVO.Global.GLOBAL.iRewardDay = 0;
                 // The stored date and the cleared show flag keep the popup from being offered
                 // again the same day.
-                Prj.BO.Global.GLOBAL.sNowdate = System.DateTime.Now.ToString("yyyy/MM/dd");
-                Prj.BO.Global.GLOBAL.bDailyRewardShow = false;
+                ELNOVO.Global.GLOBAL.sNowdate = System.DateTime.Now.ToString("yyyy/MM/dd");
+                ELNOVO.Global.GLOBAL.bDailyRewardShow = false;
 
-                lbCoin.text = Prj.BO.util.Utils.formatNumber2(ELNOVO.Global.GLOBAL.iCoin);
+                lbCoin.text = ELNOVO.util.Utils.formatNumber2(ELNOVO.Global.GLOBAL.iCoin);
 
 
                 GameObject.Find("Lobby").GetComponent<Prj.Lobby.LobbyMgr>().SetCoin();
 
                 //데이터 저장
-                Prj.BO.Manager.DataMgr.Inst.SaveData();
+                ELNOVO.Manager.DataMgr.Inst.SaveData();
 
                 gContinue.SetActive(true);
             }

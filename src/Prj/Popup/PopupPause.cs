@@ -146,7 +146,7 @@ namespace Prj.Popup
             Game.GameControl.requestTouchEventClear();
             
             Prj.Manager.PopupMgr.Inst.HidePopup();
-            ELNOVO.Manager.SceneMgr.Inst.ChangeScene(Prj.BO.Global.DEFINE.SCENE.LOBBY);
+            ELNOVO.Manager.SceneMgr.Inst.ChangeScene(ELNOVO.Global.DEFINE.SCENE.LOBBY);
         }
 
         void SetBgm()
@@ -168,12 +168,12 @@ namespace Prj.Popup
             // and object array.
             for(int i = 0; i < 3; i++)
             {
-                lbQuestClear[i].text = JsonParser.ArrChallengeConfig[Prj.BO.Global.GLOBAL.iSelectChallengeList[i]].description;
-                lbQuestNormal[i].text = JsonParser.ArrChallengeConfig[Prj.BO.Global.GLOBAL.iSelectChallengeList[i]].description;
+                lbQuestClear[i].text = JsonParser.ArrChallengeConfig[ELNOVO.Global.GLOBAL.iSelectChallengeList[i]].description;
+                lbQuestNormal[i].text = JsonParser.ArrChallengeConfig[ELNOVO.Global.GLOBAL.iSelectChallengeList[i]].description;
 
                 // Progress is capped at the quota, so 15 of 10 shows as 10 / 10.
-                var progress = Game.GameResult.lastGame.challenges[i].progress < JsonParser.ArrChallengeConfig[Prj.BO.Global.GLOBAL.iSelectChallengeList[i]].quota ? Game.GameResult.lastGame.challenges[i].progress : JsonParser.ArrChallengeConfig[Prj.BO.Global.GLOBAL.iSelectChallengeList[i]].quota;
-                var quota = JsonParser.ArrChallengeConfig[Prj.BO.Global.GLOBAL.iSelectChallengeList[i]].quota;
+                var progress = Game.GameResult.lastGame.challenges[i].progress < JsonParser.ArrChallengeConfig[ELNOVO.Global.GLOBAL.iSelectChallengeList[i]].quota ? Game.GameResult.lastGame.challenges[i].progress : JsonParser.ArrChallengeConfig[ELNOVO.Global.GLOBAL.iSelectChallengeList[i]].quota;
+                var quota = JsonParser.ArrChallengeConfig[ELNOVO.Global.GLOBAL.iSelectChallengeList[i]].quota;
                 lbQuestNormalNumber1[i].text = progress.ToString();
                 lbQuestNormalNumber2[i].text = quota.ToString();
                 lbQuestClearNumber1[i].text = progress.ToString();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.Bosses;
 using Game.Weaponry;
 using Game.Weaponry.Bullets;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.Damage;
 using Game.Weaponry;
 
 namespace Game.Objects.StatusEffect

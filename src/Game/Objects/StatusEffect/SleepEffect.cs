@@ -1,15 +1,7 @@
 using UnityEngine;
 using Game.Boosts;
-using Game.EXP;
 using Game.FX;
-using Game.Scenario;
-using Game.Scenario.Data;
-using Game.Scenario.Drops;
 using Game.Weaponry;
-using Quest;
-using Quest.Data;
-using Stage;
-using Stage.Elements;
 using Util;
 
 

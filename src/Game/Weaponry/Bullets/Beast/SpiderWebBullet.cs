@@ -3,7 +3,6 @@ using UnityEngine;
 
 using Game.Objects;
 using Game.Objects.StatusEffect;
-using Game.Weaponry.Weapons.Beast;
 
 namespace Game.Weaponry.Bullets.Beast
 {

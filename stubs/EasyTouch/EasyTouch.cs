@@ -1,0 +1,55 @@
+// Stand-in for the EasyTouch input library (HedgehogTeam.EasyTouch): the static touch events, raised by
+// host's touch input (Raise*).
+using UnityEngine;
+
+namespace HedgehogTeam.EasyTouch
+{
+    public class BaseFinger
+    {
+        public int fingerIndex;
+        public Vector2 position;
+        public Vector2 startPosition;
+        public Vector2 deltaPosition;
+        public float actionTime;
+    }
+
+    public class Gesture : BaseFinger, System.ICloneable
+    {
+        public object Clone() => MemberwiseClone();
+    }
+
+    public class EasyTouch : MonoBehaviour
+    {
+        public delegate void TouchStartHandler(Gesture gesture);
+        public delegate void TouchDownHandler(Gesture gesture);
+        public delegate void TouchUpHandler(Gesture gesture);
+
+        public static event TouchStartHandler On_TouchStart;
+        public static event TouchDownHandler On_TouchDown;
+        public static event TouchUpHandler On_TouchUp;
+
+        static Gesture current;
+
+        public static void RaiseTouchStart(Vector2 p)
+        {
+            current = new Gesture { position = p, startPosition = p };
+            On_TouchStart?.Invoke(current);
+        }
+        public static void RaiseTouchDown(Vector2 p)
+        {
+            if (current == null) { RaiseTouchStart(p); return; }
+            current.deltaPosition = p - current.position;
+            current.position = p;
+            current.actionTime += Time.deltaTime;
+            On_TouchDown?.Invoke(current);
+        }
+        public static void RaiseTouchUp()
+        {
+            if (current == null) return;
+            On_TouchUp?.Invoke(current);
+            current = null;
+        }
+        public static bool Touching => current != null;
+        public static Vector2 TouchPosition => current?.position ?? Vector2.zero;
+    }
+}

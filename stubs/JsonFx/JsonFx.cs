@@ -1,0 +1,17 @@
+// Stand-in for the JsonFx JSON library (JsonFx.Json): hands on to Newtonsoft.Json.
+using System;
+using Newtonsoft.Json;
+
+namespace JsonFx.Json
+{
+    public class JsonReader
+    {
+        public static T Deserialize<T>(string value) => JsonConvert.DeserializeObject<T>(value);
+    }
+
+    public class JsonWriter : IDisposable
+    {
+        public static string Serialize(object value) => JsonConvert.SerializeObject(value);
+        public void Dispose() { }
+    }
+}
