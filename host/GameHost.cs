@@ -15,16 +15,37 @@ namespace Host
         /// <summary>Sets up a fresh engine and loads the scene, then runs its first frame.</summary>
         public static void Boot(string scene)
         {
+            ResetStatics(typeof(Engine).Assembly, typeof(ELNOVO.Global.GLOBAL).Assembly);
             Engine.Reset();
-            string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-            if (!string.IsNullOrEmpty(server))
-            {
-                ELNOVO.Global.URLs.BASE_URL = server.EndsWith("/") ? server : server + "/";
-                ELNOVO.Global.URLs.GAME_START = ELNOVO.Global.URLs.BASE_URL + "data.php";
-            }
+            // The game's server address points at the server stand-in on this machine.
+            string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:5080/";
+            ELNOVO.Global.URLs.BASE_URL = server.EndsWith("/") ? server : server + "/";
+            ELNOVO.Global.URLs.GAME_START = ELNOVO.Global.URLs.BASE_URL + "data.php";
             Scenes.Register();
             Engine.LoadScene(scene);
             Engine.Step();
+        }
+
+        /// <summary>
+        /// A fresh process: every static field of the game and the stand-ins goes back to its initial
+        /// value, so a second Boot in the same process starts as a new run of the program. Debug's listeners stay.
+        /// </summary>
+        static void ResetStatics(params System.Reflection.Assembly[] assemblies)
+        {
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Static |
+                System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+            foreach (var type in assemblies.SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters && t != typeof(Debug)))
+            {
+                foreach (var f in type.GetFields(flags).Where(f => !f.IsLiteral && !f.IsInitOnly))
+                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                if (type.TypeInitializer == null) continue;
+                // Reflection does not run a type initializer twice; a call from emitted code does.
+                var rerun = new System.Reflection.Emit.DynamicMethod("rerun", null, Type.EmptyTypes, type.Module, true);
+                var il = rerun.GetILGenerator();
+                il.Emit(System.Reflection.Emit.OpCodes.Call, type.TypeInitializer);
+                il.Emit(System.Reflection.Emit.OpCodes.Ret);
+                rerun.Invoke(null, null);
+            }
         }
 
         /// <summary>Runs one command and returns what it prints (the screen for show).</summary>

@@ -26,13 +26,13 @@ namespace ELNOVO
                 // them.
                 DataMgr.Inst.LoadData(false); // 설정값들 로컬 데이터로 로드
                 JsonParser.LoadStartInfo();
-                // These parameters are built here but never sent.
                 Dictionary<string, object> getParam = new Dictionary<string, object>();
                 getParam.Add("zip", "1");
                 getParam.Add("device", "android");
                 getParam.Add("userversion", DEFINE.APP_VERSION_ANDROID.ToString());
                 getParam.Add("dv", GLOBAL.iDataVersion.ToString());
                 getParam.Add("locale", GLOBAL.sLocale);
+                Prj.Manager.NetworkMgr.Inst.setPost(URLs.GAME_START, getParam, DEFINE.NETWORK.GAME_START, true);
                 StartCoroutine("GoMain");
             }
             /// <summary>

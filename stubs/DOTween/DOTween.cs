@@ -38,7 +38,7 @@ namespace DG.Tweening
 
     public class DOTween
     {
-        static readonly List<Tween> running = new List<Tween>();
+        static List<Tween> running = new List<Tween>();
         static bool hooked;
 
         internal static Tweener Start<T>(object target, T from, T to, float duration, Func<T, T, float, T> lerp, Action<T> set)

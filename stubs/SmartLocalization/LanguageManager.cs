@@ -21,7 +21,7 @@ namespace SmartLocalization
         static LanguageManager instance;
         public ChangeLanguageEventHandler OnChangeLanguage;
         Dictionary<string, string> texts = new Dictionary<string, string>();
-        static readonly Dictionary<SystemLanguage, string> codes = new Dictionary<SystemLanguage, string>
+        static Dictionary<SystemLanguage, string> codes = new Dictionary<SystemLanguage, string>
         {
             { SystemLanguage.English, "en" }, { SystemLanguage.Korean, "ko" }, { SystemLanguage.Chinese, "zh" }, { SystemLanguage.Japanese, "ja" }
         };

@@ -11,12 +11,12 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        static readonly List<GameObject> objects = new List<GameObject>();
-        static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-        static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<Object> destroyQueue = new List<Object>();
-        static readonly List<(Object obj, float at)> delayed = new List<(Object, float)>();
-        static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
+        static List<GameObject> objects = new List<GameObject>();
+        static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        static List<Coroutine> coroutines = new List<Coroutine>();
+        static List<Object> destroyQueue = new List<Object>();
+        static List<(Object obj, float at)> delayed = new List<(Object, float)>();
+        static Dictionary<string, Action> builders = new Dictionary<string, Action>();
         static AsyncOperation pendingLoad;
         static string pendingScene;
         static float fixedAccum;
@@ -289,7 +289,7 @@ namespace UnityEngine
     /// <summary>Finds message methods by name on the runtime type, public or not, inherited or not.</summary>
     public static class Messages
     {
-        static readonly Dictionary<(Type, string, int), MethodInfo> cache = new Dictionary<(Type, string, int), MethodInfo>();
+        static Dictionary<(Type, string, int), MethodInfo> cache = new Dictionary<(Type, string, int), MethodInfo>();
 
         public static MethodInfo Find(Type type, string name, int argc)
         {
@@ -361,8 +361,8 @@ namespace UnityEngine
             return g;
         }
 
-        static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
-        static readonly Assembly stubs = typeof(Object).Assembly;
+        static Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
+        static Assembly stubs = typeof(Object).Assembly;
 
         static FieldInfo[] Fields(Type type)
         {

@@ -86,7 +86,7 @@ namespace UnityEngine
 
     public class Input
     {
-        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+        static HashSet<KeyCode> down = new HashSet<KeyCode>();
         static int downFrame = -1;
         /// <summary>Host presses a key: GetKeyDown answers true during the next frame.</summary>
         public static void PressKey(KeyCode k) { down.Add(k); downFrame = Time.frameCount + 1; }
@@ -126,8 +126,8 @@ namespace UnityEngine
 
     public sealed class Resources
     {
-        static readonly Dictionary<string, Func<GameObject>> factories = new Dictionary<string, Func<GameObject>>();
-        static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+        static Dictionary<string, Func<GameObject>> factories = new Dictionary<string, Func<GameObject>>();
+        static Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         static string folder => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         /// <summary>Host registers a prefab: built once, on first load, as an asset outside the scene.</summary>

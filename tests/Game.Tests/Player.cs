@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Host;
+using UnityEngine;
+
+/// <summary>Plays the game through host as a player would, on its own save folder.</summary>
+public sealed class Player : IDisposable
+{
+    public readonly string Root = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    public readonly List<string> Log = new List<string>();
+
+    public Player(string serverUrl = null)
+    {
+        Directory.CreateDirectory(Root);
+        Environment.SetEnvironmentVariable("GAME_SAVE_DIR", Path.Combine(Root, "save"));
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl ?? "http://127.0.0.1:" + FreePort() + "/");
+        Debug.Quiet = true;
+        Debug.Logged += Log.Add;
+    }
+
+    public static int FreePort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    /// <summary>Starts the program (again, on the same saves) and runs until the logo has moved on.</summary>
+    public Player Start(string scene = "FirstScene", float seconds = 3f)
+    {
+        GameHost.Boot(scene);
+        Engine.Run(seconds);
+        return this;
+    }
+
+    public string Do(params string[] commands) => string.Concat(commands.Select(GameHost.Execute));
+    public bool Logged(string text) => Log.Any(l => l.Contains(text));
+    public string Scene => Engine.ActiveScene;
+
+    public void Dispose()
+    {
+        Debug.Logged -= Log.Add;
+        try { Directory.Delete(Root, true); } catch (IOException) { }
+    }
+}
