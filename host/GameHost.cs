@@ -55,7 +55,9 @@ namespace Host
             if (w.Length == 0) return "";
             switch (w[0])
             {
-                case "click": return Click(string.Join(" ", w.Skip(1)));
+                case "click":
+                    bool nth = w.Length > 2 && int.TryParse(w[^1], out _);
+                    return Click(string.Join(" ", w.Skip(1).Take(w.Length - (nth ? 2 : 1))), nth ? int.Parse(w[^1]) : 1);
                 case "touch": EasyTouch.RaiseTouchStart(Point(w)); Engine.Step(); return "";
                 case "drag": EasyTouch.RaiseTouchDown(Point(w)); Engine.Step(); return "";
                 case "release": EasyTouch.RaiseTouchUp(); Engine.Step(); return "";
@@ -73,10 +75,11 @@ namespace Host
         static bool Clickable(GameObject g) =>
             g.GetComponents<MonoBehaviour>().Any(m => Messages.Find(m.GetType(), "OnClick", 0) != null);
 
-        static string Click(string name)
+        /// <summary>Sends OnClick to the n-th (from 1, in the order show lists them) active clickable object of that name.</summary>
+        static string Click(string name, int n)
         {
             GameObject target = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-                .FirstOrDefault(g => g.name == name && g.activeInHierarchy && Clickable(g));
+                .Where(g => g.name == name && g.activeInHierarchy && Clickable(g)).Skip(n - 1).FirstOrDefault();
             if (target == null) return "Nothing to click named " + name + "\n";
             target.SendMessage("OnClick");
             Engine.Step();

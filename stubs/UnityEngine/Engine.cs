@@ -296,7 +296,8 @@ namespace UnityEngine
             if (cache.TryGetValue((type, name, argc), out MethodInfo m)) return m;
             for (Type t = type; t != null && m == null; t = t.BaseType)
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                     .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == argc);
+                     .Where(x => x.Name == name && x.GetParameters().Length >= argc && x.GetParameters().Skip(argc).All(p => p.IsOptional))
+                     .OrderBy(x => x.GetParameters().Length).FirstOrDefault();
             return cache[(type, name, argc)] = m;
         }
 
@@ -307,7 +308,8 @@ namespace UnityEngine
             if (m == null) return;
             try
             {
-                object r = m.Invoke(target, m.GetParameters().Length == 0 ? null : args);
+                var ps = m.GetParameters();
+                object r = m.Invoke(target, ps.Length == 0 ? null : ps.Select((p, i) => i < args.Length ? args[i] : p.DefaultValue).ToArray());
                 if (r is IEnumerator e && target is MonoBehaviour mb) mb.StartCoroutine(e);
             }
             catch (Exception e) { Debug.LogException(Engine.Unwrap(e)); }

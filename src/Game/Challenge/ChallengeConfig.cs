@@ -95,7 +95,7 @@ namespace Game.Challenge
         public string serializeToJSON()
         {
             BaseChallengeConfig _config = new BaseChallengeConfig();
-            Challenge_TableItem _table = TableBaseMgr.Singleton._Challenge_Table.GetItemByID(challengeID);
+            Challenge_TableItem _table = TableBaseMgr.Singleton._Challenge_Table.GetItemByID(challengeID % ACTUAL_LEVEL_TO_ALLOCATE_SPACE);
 
             _config.id = challengeID;
             _config.type = (int)type;
@@ -114,7 +114,7 @@ namespace Game.Challenge
         public BaseChallengeConfig serializeToBaseChallengeConfig()
         {
             BaseChallengeConfig _config = new BaseChallengeConfig();
-            Challenge_TableItem _table = TableBaseMgr.Singleton._Challenge_Table.GetItemByID(challengeID);
+            Challenge_TableItem _table = TableBaseMgr.Singleton._Challenge_Table.GetItemByID(challengeID % ACTUAL_LEVEL_TO_ALLOCATE_SPACE);
 
             _config.id = challengeID;
             _config.type = (int)type;
@@ -166,7 +166,7 @@ namespace Game.Challenge
             GameObject _obj = new GameObject();
             _obj.name = "ChallengeConfig_" + _data.id.ToString();
             ChallengeConfig _config = _obj.AddComponent<ChallengeConfig>();
-            Challenge_TableItem _table = TableBaseMgr.Singleton._Challenge_Table.GetItemByID(_data.id);
+            Challenge_TableItem _table = TableBaseMgr.Singleton._Challenge_Table.GetItemByID(_data.id % ACTUAL_LEVEL_TO_ALLOCATE_SPACE);
 
             _config.challengeID = _data.id;
             _config.type = (ChallengeType)_data.type;

@@ -1305,6 +1305,11 @@ namespace Prj.Lobby
 
         public void TouchCoinShop()
         {
+            if(!GLOBAL.bPopupShow)
+            {
+                Prj.Manager.PopupMgr.Inst.ShowPopup(DEFINE.POPUP.POPUP_COINSHOP, false);
+                SoundMgr.Inst.PlaySFX(SOUND.SFX_BTN0);
+            }
 
         }
 

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Prj.Manager
 {
     /// <summary>
-    /// Holds only a static instance; Update does nothing.
+    /// The back key outside the game scene asks whether to quit the app.
     /// </summary>
     public class BackKeyMgr : MonoBehaviour
     {
@@ -18,6 +18,8 @@ namespace Prj.Manager
 
         void Update()
         {
+            if (Input.GetKeyDown(KeyCode.Escape) && ELNOVO.Global.GLOBAL.CurrentSceneIdx != ELNOVO.Global.DEFINE.SCENE.GAME && !ELNOVO.Global.GLOBAL.bPopupShow)
+                PopupMgr.Inst.ShowPopup(ELNOVO.Global.DEFINE.POPUP.POPUP_EXIT, false);
 
         }
     }
