@@ -39,6 +39,16 @@ public sealed class Player : IDisposable
         return this;
     }
 
+    /// <summary>A returning player on the title taps start: the lobby's weapon panel.</summary>
+    public Player ToLobby()
+    {
+        Start();
+        Do("click Btn_Next", "click Btn_Next");
+        Start();
+        Do("click Btn_Start", "wait 0.5");
+        return this;
+    }
+
     public string Do(params string[] commands) => string.Concat(commands.Select(GameHost.Execute));
     public bool Logged(string text) => Log.Any(l => l.Contains(text));
     public string Scene => Engine.ActiveScene;
