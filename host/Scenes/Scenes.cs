@@ -13,6 +13,7 @@ namespace Host
             Engine.RegisterScene("IntroScene", IntroScene);
             Engine.RegisterScene("MainScene", MainScene);
             RegisterLobby();
+            RegisterGame();
             Resources.Register("Sound/BGM/BGM_Object", () => Obj("BGM_Object").AddComponent<AudioSource>().gameObject);
             Resources.Register("Sound/SFX/SFX_Object", () => Obj("SFX_Object").AddComponent<AudioSource>().gameObject);
         }

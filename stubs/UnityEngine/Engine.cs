@@ -252,6 +252,7 @@ namespace UnityEngine
                 fixedAccum -= Time.fixedDeltaTime;
                 Time.fixedTime += Time.fixedDeltaTime;
                 Broadcast("FixedUpdate");
+                Physics2D.Step(Time.fixedDeltaTime);
                 FixedStep?.Invoke();
                 RunCoroutines("fixed");
             }

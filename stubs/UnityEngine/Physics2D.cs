@@ -14,7 +14,10 @@ namespace UnityEngine
 
     public sealed class Rigidbody2D : Component
     {
-        public Vector2 velocity;
+        [SerializeField] Vector2 m_Velocity;
+        [NonSerialized] internal float stillTime;
+        /// <summary>Setting a velocity wakes the body up.</summary>
+        public Vector2 velocity { get => m_Velocity; set { m_Velocity = value; stillTime = 0; } }
         public float angularVelocity;
         public float gravityScale = 1f;
         public float drag;
@@ -25,7 +28,8 @@ namespace UnityEngine
         public RigidbodyConstraints2D constraints;
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         public float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0, 0, value); }
-        public bool IsSleeping() => !isKinematic && velocity.sqrMagnitude < 1e-6f && Math.Abs(angularVelocity) < 1e-4f;
+        /// <summary>A body sleeps once it has been still for half a second; new bodies are awake.</summary>
+        public bool IsSleeping() => !isKinematic && stillTime >= 0.5f;
         public void AddForce(Vector2 force) => velocity += force / mass * Time.fixedDeltaTime;
         public void MovePosition(Vector2 p) => position = p;
     }
@@ -96,6 +100,145 @@ namespace UnityEngine
 {
     public class Physics2D
     {
+        public static Vector2 gravity = new Vector2(0, -9.81f);
+        static HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+        static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+
+        /// <summary>The project's layer collision matrix: host sets which layers pass through each other.</summary>
+        public static void IgnoreLayerCollision(int a, int b, bool ignore = true)
+        {
+            if (ignore) { ignoredLayers.Add((a, b)); ignoredLayers.Add((b, a)); }
+            else { ignoredLayers.Remove((a, b)); ignoredLayers.Remove((b, a)); }
+        }
+        public static bool GetIgnoreLayerCollision(int a, int b) => ignoredLayers.Contains((a, b));
+
+        /// <summary>One fixed step: moves the bodies, separates solid contacts, then sends the
+        /// trigger and collision messages to both objects.</summary>
+        internal static void Step(float dt)
+        {
+            var bodies = Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Rigidbody2D>()).Where(b => b.simulated).ToList();
+            foreach (var b in bodies)
+            {
+                Vector2 v = b.velocity;
+                if (!b.isKinematic)
+                {
+                    v += gravity * b.gravityScale * dt;
+                    v *= 1f / (1f + b.drag * dt);
+                }
+                if ((b.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
+                if ((b.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
+                float still = b.stillTime;
+                b.velocity = v;
+                b.stillTime = v.sqrMagnitude < 1e-4f && Math.Abs(b.angularVelocity) < 0.1f ? still + dt : 0;
+                b.transform.position += (Vector3)(v * dt);
+                if ((b.constraints & RigidbodyConstraints2D.FreezeRotation) == 0 && b.angularVelocity != 0)
+                    b.transform.Rotate(0, 0, b.angularVelocity * dt);
+            }
+
+            var colliders = Colliders().ToList();
+            var now = new HashSet<(Collider2D, Collider2D)>();
+            var messages = new List<Action>();
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider2D a = colliders[i], c = colliders[j];
+                    Rigidbody2D ra = a.attachedRigidbody, rc = c.attachedRigidbody;
+                    if ((ra == null && rc == null) || (ra != null && ra == rc)) continue;
+                    if (ignoredLayers.Contains((a.gameObject.layer, c.gameObject.layer))) continue;
+                    if (!Overlap(a, c, out Vector2 normal, out float depth, out Vector2 point)) continue;
+                    var key = (a, c);
+                    now.Add(key);
+                    bool enter = !touching.Contains(key);
+                    if (a.isTrigger || c.isTrigger)
+                    {
+                        string msg = enter ? "OnTriggerEnter2D" : "OnTriggerStay2D";
+                        messages.Add(() => { Send(a.gameObject, msg, c); Send(c.gameObject, msg, a); });
+                        continue;
+                    }
+                    Vector2 relative = (rc != null ? rc.velocity : Vector2.zero) - (ra != null ? ra.velocity : Vector2.zero);
+                    Resolve(ra, rc, normal, depth, Bounciness(a, c));
+                    if (enter)
+                        messages.Add(() =>
+                        {
+                            var contact = new[] { new ContactPoint2D { point = point, normal = normal } };
+                            Send(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = c, otherCollider = a, contacts = contact, relativeVelocity = relative });
+                            Send(c.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = c, contacts = contact, relativeVelocity = -relative });
+                        });
+                }
+            touching = now;
+            foreach (var m in messages) m();
+        }
+
+        static void Send(GameObject g, string message, object arg)
+        {
+            if (!g) return;
+            foreach (var mb in g.GetComponents<MonoBehaviour>()) if (mb.enabled) Messages.Send(mb, message, arg);
+        }
+
+        static float Bounciness(Collider2D a, Collider2D c) =>
+            Math.Max(a.sharedMaterial?.bounciness ?? 0, c.sharedMaterial?.bounciness ?? 0);
+
+        static float InvMass(Rigidbody2D b) => b == null || b.isKinematic ? 0 : 1f / Math.Max(b.mass, 1e-4f);
+
+        /// <summary>Pushes the bodies apart along the normal (from a to c) and removes their closing speed.</summary>
+        static void Resolve(Rigidbody2D ra, Rigidbody2D rc, Vector2 n, float depth, float bounce)
+        {
+            float ia = InvMass(ra), ic = InvMass(rc), sum = ia + ic;
+            if (sum <= 0) return;
+            if (ra != null && ia > 0) ra.transform.position -= (Vector3)(n * (depth * ia / sum));
+            if (rc != null && ic > 0) rc.transform.position += (Vector3)(n * (depth * ic / sum));
+            Vector2 va = ra != null ? ra.velocity : Vector2.zero, vc = rc != null ? rc.velocity : Vector2.zero;
+            float vn = Vector2.Dot(vc - va, n);
+            if (vn >= 0) return;
+            float jn = -(1 + bounce) * vn / sum;
+            if (ra != null && ia > 0) ra.velocity = va - n * (jn * ia);
+            if (rc != null && ic > 0) rc.velocity = vc + n * (jn * ic);
+        }
+
+        static bool Overlap(Collider2D a, Collider2D c, out Vector2 n, out float depth, out Vector2 point)
+        {
+            n = Vector2.up; depth = 0; point = Vector2.zero;
+            if (a is CircleCollider2D ca && c is CircleCollider2D cc)
+            {
+                Vector2 d = (Vector2)cc.bounds.center - (Vector2)ca.bounds.center;
+                float r = ca.worldRadius + cc.worldRadius, m = d.magnitude;
+                if (m >= r) return false;
+                n = m > 1e-5f ? d / m : Vector2.up; depth = r - m;
+                point = (Vector2)ca.bounds.center + n * ca.worldRadius;
+                return true;
+            }
+            if (a is CircleCollider2D || c is CircleCollider2D)
+            {
+                bool flip = c is CircleCollider2D;
+                var circle = (CircleCollider2D)(flip ? c : a);
+                Bounds box = (flip ? a : c).bounds;
+                Vector2 center = circle.bounds.center;
+                Vector2 closest = box.ClosestPoint(center);
+                Vector2 d = closest - center;
+                float m = d.magnitude, r = circle.worldRadius;
+                if (m >= r && !box.Contains(center)) return false;
+                if (m > 1e-5f) { n = d / m; depth = r - m; }
+                else
+                {
+                    Vector2 toC = (Vector2)box.center - center;
+                    n = Math.Abs(toC.x) / Math.Max(box.extents.x, 1e-5f) > Math.Abs(toC.y) / Math.Max(box.extents.y, 1e-5f)
+                        ? new Vector2(Math.Sign(toC.x), 0) : new Vector2(0, toC.y >= 0 ? 1 : -1);
+                    depth = r;
+                }
+                point = closest;
+                if (flip) n = -n;
+                return true;
+            }
+            Bounds ba = a.bounds, bc = c.bounds;
+            float ox = Math.Min(ba.max.x, bc.max.x) - Math.Max(ba.min.x, bc.min.x);
+            float oy = Math.Min(ba.max.y, bc.max.y) - Math.Max(ba.min.y, bc.min.y);
+            if (ox <= 0 || oy <= 0) return false;
+            if (ox < oy) { n = new Vector2(bc.center.x >= ba.center.x ? 1 : -1, 0); depth = ox; }
+            else { n = new Vector2(0, bc.center.y >= ba.center.y ? 1 : -1); depth = oy; }
+            point = new Vector2((Math.Max(ba.min.x, bc.min.x) + Math.Min(ba.max.x, bc.max.x)) / 2, (Math.Max(ba.min.y, bc.min.y) + Math.Min(ba.max.y, bc.max.y)) / 2);
+            return true;
+        }
+
         internal static IEnumerable<Collider2D> Colliders() =>
             Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled);
 
