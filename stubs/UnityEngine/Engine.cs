@@ -240,12 +240,15 @@ namespace UnityEngine
             }
             Time.Advance();
             foreach (var co in coroutines) co.startedFrame = -1;
-            foreach (var mb in Live().Where(m => !m.started).ToList())
-            {
-                if (mb.destroyed || !mb.isActiveAndEnabled) continue;
-                mb.started = true;
-                Messages.Send(mb, "Start");
-            }
+            // Objects created by a Start get their own Start in the same frame, before any Update.
+            List<MonoBehaviour> pending;
+            while ((pending = Live().Where(m => !m.started && m.isActiveAndEnabled).ToList()).Count > 0)
+                foreach (var mb in pending)
+                {
+                    if (mb.destroyed || !mb.isActiveAndEnabled || mb.started) continue;
+                    mb.started = true;
+                    Messages.Send(mb, "Start");
+                }
             fixedAccum += Time.deltaTime;
             while (fixedAccum >= Time.fixedDeltaTime - 1e-6f)
             {
