@@ -1,5 +1,5 @@
 // Stand-in for the EasyTouch input library (HedgehogTeam.EasyTouch): the static touch events, raised by
-// host's touch input (Raise*).
+// host's touch input (Raise*); a held touch reports itself each frame.
 using UnityEngine;
 
 namespace HedgehogTeam.EasyTouch
@@ -29,9 +29,12 @@ namespace HedgehogTeam.EasyTouch
         public static event TouchUpHandler On_TouchUp;
 
         static Gesture current;
+        static bool hooked;
 
+        /// <summary>A held touch raises On_TouchDown every frame, as the library does.</summary>
         public static void RaiseTouchStart(Vector2 p)
         {
+            if (!hooked) { hooked = true; Engine.LateFrame += () => { if (current != null) RaiseTouchDown(current.position); }; }
             current = new Gesture { position = p, startPosition = p };
             On_TouchStart?.Invoke(current);
         }

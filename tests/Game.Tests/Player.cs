@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using Host;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 /// <summary>Plays the game through host as a player would, on its own save folder.</summary>
 public sealed class Player : IDisposable
@@ -46,6 +47,31 @@ public sealed class Player : IDisposable
         Do("click Btn_Next", "click Btn_Next");
         Start();
         Do("click Btn_Start", "wait 0.5");
+        return this;
+    }
+
+    /// <summary>A first run: the intro, then the whole tutorial, played by touch.</summary>
+    public Player PlayTutorial()
+    {
+        Start();
+        Do("click Btn_Next", "click Btn_Next", "wait 2", "touch 160 400", "release", "touch 560 400", "release", "wait 4.5",
+           "touch 360 400", "wait 0.3", "release", "wait 4", "touch 360 400", "wait 0.3", "release", "wait 2",
+           "click Btn_CloseTutorial", "wait 1");
+        return this;
+    }
+
+    /// <summary>A returning player who has seen the tutorial starts a round from the lobby.</summary>
+    public Player StartRound(Action<Game.GameControl> beforeStart = null)
+    {
+        Start();
+        Do("click Btn_Next", "click Btn_Next");
+        ELNOVO.Global.GLOBAL.bTuto = true;
+        ELNOVO.Manager.DataMgr.Inst.SaveData();
+        ToLobby();
+        Prj.Manager.PopupMgr.Inst.HidePopupNow();
+        Do("click Btn_Play", "wait 1");
+        beforeStart?.Invoke(Object.FindObjectOfType<Game.GameControl>());
+        Do("click GameStartSlide", "wait 1.5");
         return this;
     }
 

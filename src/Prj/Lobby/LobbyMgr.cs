@@ -1153,8 +1153,9 @@ namespace Prj.Lobby
             gWeaponSelect.SetActive(true);
             iLobbyIdx = DEFINE.LOBBY.WEAPON;
 
-            // Same re-index by id as in ComebackGacha, because InitWeapon re-sorts the list.
-            int li_id = weaponSort_list[GLOBAL.iWeaponIdx.ToString()].id;
+            // Same re-index by id as in ComebackGacha, because InitWeapon re-sorts the list. After the
+            // first (tutorial) game no slot has been picked yet, so the saved weapon id is used.
+            int li_id = GLOBAL.iWeaponIdx == 0 ? SendInfoMgr.Inst.iSelectWeaponId : weaponSort_list[GLOBAL.iWeaponIdx.ToString()].id;
             
             InitWeapon();
 
