@@ -167,4 +167,33 @@ public class GameTests
         p.Do("back", "click Btn_Home", "wait 1");
         Assert.Equal("LobbyScene", p.Scene);
     }
+
+    [Fact]
+    public void A_hit_scores_more_on_later_waves_and_double_under_the_score_boost()
+    {
+        using var p = new Player().StartRound(gc => gc.groundControl.maxHealth = 100000);
+        p.Do("wait 28");
+        int wave = LevelControl.getCurrentWave();
+        Assert.True(wave >= 1);
+        var ball = Place(new Vector3(3, 20));
+        var bullet = Object.Instantiate((GameObject)Resources.Load("Prefabs/Bullets/Plain")).GetComponent<Bullet>();
+        p.Do("wait 0.3");
+        int before = Score;
+        ball.onHitBy(bullet, ball.GetComponent<Rigidbody2D>(), Vector2.zero, 10f);
+        Assert.Equal(before + Mathf.FloorToInt(200 * (1 + 0.2f * wave)), Score);
+        Game.Boosts.GameBoostStates.addScoreBoost(5f);
+        before = Score;
+        ball.onHitBy(bullet, ball.GetComponent<Rigidbody2D>(), Vector2.zero, 10f);
+        Assert.Equal(before + 2 * Mathf.FloorToInt(200 * (1 + 0.2f * wave)), Score);
+    }
+
+    [Fact]
+    public void Objects_of_a_wave_above_its_level_get_more_health()
+    {
+        using var p = new Player().StartRound();
+        var wave = WaveConfig.items[1];
+        HostileObjectCreator.Inst.addCurrentWave(wave, null, true, 5);
+        var h = HostileObjectCreator.Inst.generateHostileObject((GameObject)Resources.Load("Prefabs/Objects/Ball")).GetComponent<HostileObject>();
+        Assert.Equal(45f, h.maxHealth);
+    }
 }
