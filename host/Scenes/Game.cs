@@ -197,20 +197,7 @@ namespace Host
                 s.objectCreator = specialCreator; s.specialObjectParent = specialObjects; s.specialWaves = new WaveConfig[0];
             });
 
-            // Turrets: the scene's own turret is used until the chosen weapon's turret replaces it.
-            var turrets = Obj("Turrets", stage);
-            var defaultTurret = Object.Instantiate((GameObject)Resources.Load("Prefabs/Turrets/StarterCannon"), turrets.transform).GetComponent<Turret>();
-            gc.turretManager = Add<TurretManager>("TurretManager", null, t =>
-            {
-                t.turretParent = turrets;
-                t.objectParent = Obj("Bullets", stage);
-                t.lowerObjectParent = Obj("LowerBullets", stage);
-                t.turrets = new[] { defaultTurret };
-                t.autoRareTurret = Object.Instantiate((GameObject)Resources.Load("Prefabs/Turrets/StarterCannon"), turrets.transform).GetComponent<Turret>();
-                t.autoEpicTurret = Object.Instantiate((GameObject)Resources.Load("Prefabs/Turrets/StarterCannon"), turrets.transform).GetComponent<Turret>();
-            });
-
-            // HUD, score and waves.
+            // HUD, score and waves (the magazine display first: weapons report to it from their Start).
             var hud = Obj("HUD");
             var magazine = Add<MagazineDisplay>("MagazineDisplay", hud);
             magazine.gaugeDisplay = Obj("Gauge", magazine.gameObject);
@@ -234,6 +221,19 @@ namespace Host
                 h.coinGainAnimation = Add<UIPlayTween>("CoinGainAnimation", hud);
                 h.magazineDisplay = magazine;
             });
+            // Turrets: the scene's own turret is used until the chosen weapon's turret replaces it.
+            var turrets = Obj("Turrets", stage);
+            var defaultTurret = Object.Instantiate((GameObject)Resources.Load("Prefabs/Turrets/StarterCannon"), turrets.transform).GetComponent<Turret>();
+            gc.turretManager = Add<TurretManager>("TurretManager", null, t =>
+            {
+                t.turretParent = turrets;
+                t.objectParent = Obj("Bullets", stage);
+                t.lowerObjectParent = Obj("LowerBullets", stage);
+                t.turrets = new[] { defaultTurret };
+                t.autoRareTurret = Object.Instantiate((GameObject)Resources.Load("Prefabs/Turrets/StarterCannon"), turrets.transform).GetComponent<Turret>();
+                t.autoEpicTurret = Object.Instantiate((GameObject)Resources.Load("Prefabs/Turrets/StarterCannon"), turrets.transform).GetComponent<Turret>();
+            });
+
             var score = Add<ScoreControl>("ScoreControl", null, s => s.inGameHUD = gc.inGameHUD);
             gc.levelControl = Add<LevelControl>("LevelControl", null, l => { l.scoreControl = score; l.maxDiscoveryLevel = 1; l.testWaveConfigs = new WaveConfig[0]; });
             var notifiers = Add<ChallengeCompleteNotifierParent>("ChallengeNotifiers", hud, n =>

@@ -103,24 +103,24 @@ namespace Game.UI
 			magazineDisplay.useDisplay(_magazineSize);
 		}
 		
-		/// <summary>
-		/// The static magazine entry points have empty bodies; only updateCoinGainStatus reaches
-		/// the instance.
-		/// </summary>
 		public static void useMagazineCounter(int _magazineSize)
 		{
+			Inst.enableMagazineCounter(_magazineSize);
 		}
 		
 		public static void updateMagazineStatus(int _current, int _max, bool _highlightFilling = false)
 		{
+			Inst.updateMagazineDisplay(_current, _max, _highlightFilling);
 		}
 		
 		public static void updateMagazineStatus(int _current, int _max, float _reloadRatio)
 		{
+			Inst.updateMagazineReloadDisplay(_current, _reloadRatio);
 		}
 		
 		public static void updateMagazineStatus(float _ratio)
 		{
+			Inst.updateMagazineDisplay(_ratio);
 		}
 		
 		/// <summary>
