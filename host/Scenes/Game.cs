@@ -23,6 +23,15 @@ namespace Host
     public static partial class Scenes
     {
         public const int LayerHostile = 8, LayerBullet = 9, LayerGround = 10, LayerWall = 11, LayerBonus = 12;
+        /// <summary>Objects, bullets and FX live in NGUI's pixel space: their containers are scaled to world units.</summary>
+        public const float PixelsPerUnit = 40f;
+
+        static GameObject PixelSpace(string name, GameObject parent)
+        {
+            var g = Obj(name, parent);
+            g.transform.localScale = Vector3.one / PixelsPerUnit;
+            return g;
+        }
 
         static void RegisterGame()
         {
@@ -72,7 +81,7 @@ namespace Host
             var rb = g.AddComponent<Rigidbody2D>();
             rb.gravityScale = gravity;
             var c = g.AddComponent<CircleCollider2D>();
-            c.radius = radius;
+            c.radius = radius * PixelsPerUnit;
             c.isTrigger = trigger;
             if (bounce > 0) c.sharedMaterial = new PhysicsMaterial2D { bounciness = bounce };
             g.AddComponent<Game.PhysicsEvents>();
@@ -106,7 +115,7 @@ namespace Host
             h.destroyFX = (GameObject)Resources.Load("Prefabs/FX/Burst");
             var sprite = g.AddComponent<UISprite>();
             sprite.spriteName = name;
-            sprite.width = sprite.height = (int)(radius * 80);
+            sprite.width = sprite.height = (int)(radius * 2 * PixelsPerUnit);
             setup?.Invoke(h);
             return g;
         }
@@ -176,7 +185,7 @@ namespace Host
             gc.groundControl = Add<GroundControl>("GroundControl", null, g => g.groundPhysicsObject = ground);
 
             // Falling objects: the main creator first (it is HostileObjectCreator.Inst), then the special one.
-            var objects = Obj("Objects", stage);
+            var objects = PixelSpace("Objects", stage);
             gc.hostileObjectCreator = Add<HostileObjectCreator>("ObjectCreator", null, c =>
             {
                 c.isMainObjectCreator = true;
@@ -185,7 +194,7 @@ namespace Host
                 c.waveCompleteBonusObjects = new HostileObject[0];
                 c.healthCounterPrefab = (GameObject)Resources.Load("Prefabs/UI/HealthGauge");
             });
-            var specialObjects = Obj("SpecialObjects", stage);
+            var specialObjects = PixelSpace("SpecialObjects", stage);
             var specialCreator = Add<HostileObjectCreator>("SpecialObjectCreator", null, c =>
             {
                 c.objectParent = specialObjects;
@@ -227,8 +236,8 @@ namespace Host
             gc.turretManager = Add<TurretManager>("TurretManager", null, t =>
             {
                 t.turretParent = turrets;
-                t.objectParent = Obj("Bullets", stage);
-                t.lowerObjectParent = Obj("LowerBullets", stage);
+                t.objectParent = PixelSpace("Bullets", stage);
+                t.lowerObjectParent = PixelSpace("LowerBullets", stage);
                 t.turrets = new[] { defaultTurret };
                 t.autoRareTurret = Object.Instantiate((GameObject)Resources.Load("Prefabs/Turrets/StarterCannon"), turrets.transform).GetComponent<Turret>();
                 t.autoEpicTurret = Object.Instantiate((GameObject)Resources.Load("Prefabs/Turrets/StarterCannon"), turrets.transform).GetComponent<Turret>();
@@ -252,8 +261,8 @@ namespace Host
                 b.scoreBoostPrefab = Load<DoubleScoreBoost>("Prefabs/Boosts/Score");
             });
             gc.uiEffectContainer = Add<UIEffectContainer>("UIEffects", hud, u => { u.container = u.gameObject; u.damageText = (GameObject)Resources.Load("Prefabs/UI/DamageText"); });
-            gc.vanillaEffectContainer = Add<VanillaFXConatiner>("VanillaFX", stage);
-            Add<NGUIFXContainer>("NGUIFX", stage);
+            gc.vanillaEffectContainer = PixelSpace("VanillaFX", stage).AddComponent<VanillaFXConatiner>();
+            PixelSpace("NGUIFX", stage).AddComponent<NGUIFXContainer>();
             gc.daylightControl = Add<DaylightControl>("DaylightControl", null, d =>
             {
                 d.nightSprites = new[] { Add<UISprite>("Sprite_Night", stage, s => s.alpha = 0) };
