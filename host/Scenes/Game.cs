@@ -26,9 +26,11 @@ namespace Host
         /// <summary>Objects, bullets and FX live in NGUI's pixel space: their containers are scaled to world units.</summary>
         public const float PixelsPerUnit = 40f;
 
-        static GameObject PixelSpace(string name, GameObject parent)
+        /// <summary>A container in pixel space; what NGUI adds under it takes its layer.</summary>
+        static GameObject PixelSpace(string name, GameObject parent, int layer = 0)
         {
             var g = Obj(name, parent);
+            g.layer = layer;
             g.transform.localScale = Vector3.one / PixelsPerUnit;
             return g;
         }
@@ -185,7 +187,7 @@ namespace Host
             gc.groundControl = Add<GroundControl>("GroundControl", null, g => g.groundPhysicsObject = ground);
 
             // Falling objects: the main creator first (it is HostileObjectCreator.Inst), then the special one.
-            var objects = PixelSpace("Objects", stage);
+            var objects = PixelSpace("Objects", stage, LayerHostile);
             gc.hostileObjectCreator = Add<HostileObjectCreator>("ObjectCreator", null, c =>
             {
                 c.isMainObjectCreator = true;
@@ -194,7 +196,7 @@ namespace Host
                 c.waveCompleteBonusObjects = new HostileObject[0];
                 c.healthCounterPrefab = (GameObject)Resources.Load("Prefabs/UI/HealthGauge");
             });
-            var specialObjects = PixelSpace("SpecialObjects", stage);
+            var specialObjects = PixelSpace("SpecialObjects", stage, LayerHostile);
             var specialCreator = Add<HostileObjectCreator>("SpecialObjectCreator", null, c =>
             {
                 c.objectParent = specialObjects;
@@ -236,8 +238,8 @@ namespace Host
             gc.turretManager = Add<TurretManager>("TurretManager", null, t =>
             {
                 t.turretParent = turrets;
-                t.objectParent = PixelSpace("Bullets", stage);
-                t.lowerObjectParent = PixelSpace("LowerBullets", stage);
+                t.objectParent = PixelSpace("Bullets", stage, LayerBullet);
+                t.lowerObjectParent = PixelSpace("LowerBullets", stage, LayerBullet);
                 t.turrets = new[] { defaultTurret };
                 t.autoRareTurret = Object.Instantiate((GameObject)Resources.Load("Prefabs/Turrets/StarterCannon"), turrets.transform).GetComponent<Turret>();
                 t.autoEpicTurret = Object.Instantiate((GameObject)Resources.Load("Prefabs/Turrets/StarterCannon"), turrets.transform).GetComponent<Turret>();

@@ -14,6 +14,7 @@ namespace Host
             Engine.RegisterScene("MainScene", MainScene);
             RegisterLobby();
             RegisterGame();
+            RegisterWeapons();
             Resources.Register("Sound/BGM/BGM_Object", () => Obj("BGM_Object").AddComponent<AudioSource>().gameObject);
             Resources.Register("Sound/SFX/SFX_Object", () => Obj("SFX_Object").AddComponent<AudioSource>().gameObject);
         }

@@ -58,7 +58,8 @@ public class ResultTests
         p.Do("click Btn_Reward");
         Assert.Equal(DEFINE.LOBBY.GACHA, Lobby.iLobbyIdx);
         int won = SendInfoMgr.Inst.iSelectWeaponId;
-        Assert.Contains(won, new[] { 1, 2 });
+        Assert.DoesNotContain(won, new[] { 26, 46 });
+        Assert.True(Prj.Networks.JsonParser.gameInfo.weapon_list[won.ToString()].rarity < 3);
         Assert.True(GLOBAL.bWeaponoPurchasedList[won]);
         Assert.Equal(new[] { 4, 5, 6 }, GLOBAL.iSelectChallengeList);
         p.Do("click Btn_Comeback");
@@ -70,10 +71,14 @@ public class ResultTests
     {
         using var p = new Player().ToLobby();
         PopupMgr.Inst.HidePopupNow();
+        var weapons = Prj.Networks.JsonParser.gameInfo.weapon_list.Values;
+        for (int i = 0; i < 40; i++) Lobby.TouchGoGacha(true);
+        Assert.All(weapons.Where(w => w.rarity == 3), w => Assert.False(GLOBAL.bWeaponoPurchasedList[w.id]));
+
+        foreach (var w in weapons) GLOBAL.bWeaponoPurchasedList[w.id] = true;
         int coins = GLOBAL.iCoin;
-        for (int i = 0; i < 30; i++) Lobby.TouchGoGacha(true);
-        Assert.False(GLOBAL.bWeaponoPurchasedList[3]);
-        Assert.True(GLOBAL.iCoin >= coins + 500 * (30 - 2));
+        Lobby.TouchGoGacha(true);
+        Assert.InRange(GLOBAL.iCoin - coins, 500, 1000);
     }
 
     [Fact]

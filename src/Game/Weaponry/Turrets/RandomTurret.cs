@@ -10,11 +10,12 @@ namespace Game.Weaponry.Turrets
 		protected Turret _currentTurret;
 		
 		/// <summary>
-		/// Start is not chained to the base, so _weapons stays null here. The wrapper only passes
-		/// calls on to a chosen child turret.
+		/// The base Start collects every child weapon, so that refills on kills reach them; the
+		/// wrapper passes the other calls on to a chosen child turret.
 		/// </summary>
 		protected override void Start()
 		{
+			base.Start();
 			StartCoroutine(requestChangeTurret());
 		}
 		

@@ -22,11 +22,12 @@ namespace Game.Weaponry.Turrets
 		protected Vector3 _lastTouchedPoint;
 		
 		/// <summary>
-		/// Like RandomTurret, this does not call the base Start, so it only drives its child
-		/// turrets.
+		/// Like RandomTurret, the base Start collects the child weapons for refills; otherwise it
+		/// only drives its child turrets.
 		/// </summary>
 		protected override void Start()
 		{
+			base.Start();
 			_currentTurret = baseTurret;
 		}
 		
