@@ -241,8 +241,9 @@ namespace Host
                 t.objectParent = PixelSpace("Bullets", stage, LayerBullet);
                 t.lowerObjectParent = PixelSpace("LowerBullets", stage, LayerBullet);
                 t.turrets = new[] { defaultTurret };
-                t.autoRareTurret = Object.Instantiate((GameObject)Resources.Load("Prefabs/Turrets/StarterCannon"), turrets.transform).GetComponent<Turret>();
-                t.autoEpicTurret = Object.Instantiate((GameObject)Resources.Load("Prefabs/Turrets/StarterCannon"), turrets.transform).GetComponent<Turret>();
+                // Rare and epic weapons come with a turret that fires by itself.
+                t.autoRareTurret = Object.Instantiate((GameObject)Resources.Load("Prefabs/Turrets/AutoBlaster"), turrets.transform).GetComponent<Turret>();
+                t.autoEpicTurret = Object.Instantiate((GameObject)Resources.Load("Prefabs/Turrets/AutoSeeker"), turrets.transform).GetComponent<Turret>();
             });
 
             var score = Add<ScoreControl>("ScoreControl", null, s => s.inGameHUD = gc.inGameHUD);

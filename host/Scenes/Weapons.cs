@@ -113,6 +113,7 @@ namespace Host
             // Turrets: one for each weapon entry of the game data.
             TurretPrefab<StartingWeapon>("Starter", "Plain", w => { w.delayBetweenFire = 0.2f; w.magazineSize = 12; });
             TurretPrefab<AutofireBasicWeapon>("AutoBlaster", "Plain", w => w.delayBetweenFire = 0.25f);
+            TurretPrefab<AutofireBasicWeapon>("AutoSeeker", "Homing", w => w.delayBetweenFire = 0.5f);
             TurretPrefab<AimedWeapon>("Sniper", "Homing", w => { w.delayBetweenFire = 0.4f; w.firePosition = new Vector3(9, 7); });
             TurretPrefab<BurstFireWeapon>("BurstCannon", "Plain", w => { w.burstSize = 3; w.delayBetweenFire = 0.08f; w.delayBetweenBurst = 0.6f; });
             TurretPrefab<MagazinedBurstFireWeapon>("MagazineBurst", "Plain", w => { w.burstSize = 3; w.delayBetweenFire = 0.08f; w.delayBetweenBurst = 0.5f; w.magazineSize = 18; });

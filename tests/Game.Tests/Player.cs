@@ -61,11 +61,14 @@ public sealed class Player : IDisposable
     }
 
     /// <summary>A returning player who has seen the tutorial starts a round from the lobby.</summary>
-    public Player StartRound(Action<Game.GameControl> beforeStart = null)
+    public Player StartRound(Action<Game.GameControl> beforeStart = null, int weapon = 26)
     {
         Start();
         Do("click Btn_Next", "click Btn_Next");
         ELNOVO.Global.GLOBAL.bTuto = true;
+        ELNOVO.Global.GLOBAL.bWeaponoPurchasedList[weapon] = true;
+        ELNOVO.Manager.DataMgr.Inst.SaveWeaponData();
+        Prj.Manager.SendInfoMgr.Inst.iSelectWeaponId = weapon;
         ELNOVO.Manager.DataMgr.Inst.SaveData();
         ToLobby();
         Prj.Manager.PopupMgr.Inst.HidePopupNow();
