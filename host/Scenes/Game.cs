@@ -22,7 +22,7 @@ namespace Host
 {
     public static partial class Scenes
     {
-        public const int LayerHostile = 8, LayerBullet = 9, LayerGround = 10, LayerWall = 11, LayerBonus = 12;
+        public const int LayerHostile = 8, LayerBullet = 9, LayerGround = 10, LayerWall = 11;
         /// <summary>Objects, bullets and FX live in NGUI's pixel space: their containers are scaled to world units.</summary>
         public const float PixelsPerUnit = 40f;
 
@@ -38,12 +38,10 @@ namespace Host
         static void RegisterGame()
         {
             Engine.RegisterScene("Game_Scene_Beta", GameScene);
-            // The layer collision matrix: bullets pass through each other, the ground and the walls;
-            // flying bonus objects pass through the walls.
+            // The layer collision matrix: bullets pass through each other, the ground and the walls.
             Physics2D.IgnoreLayerCollision(LayerBullet, LayerBullet);
             Physics2D.IgnoreLayerCollision(LayerBullet, LayerGround);
             Physics2D.IgnoreLayerCollision(LayerBullet, LayerWall);
-            Physics2D.IgnoreLayerCollision(LayerBonus, LayerWall);
             Physics2D.IgnoreLayerCollision(LayerGround, LayerWall);
 
             Resources.Register("Prefabs/Bullets/Plain", () => Bullet<PlainBullet>("Bullet_Plain", 0.4f));
@@ -159,6 +157,20 @@ namespace Host
             return b.gameObject;
         }
 
+        /// <summary>A wave of the scene's own (every third wave adds one): a few objects from the top.</summary>
+        static WaveConfig SpecialWave(GameObject parent, int id, params string[] objects) => Add<WaveConfig>("SpecialWave_" + id, parent, w =>
+        {
+            w.waveID = id;
+            w.waveLevel = 99;
+            w.objectPool = objects.Select(o => (GameObject)Resources.Load("Prefabs/Objects/" + o)).ToArray();
+            w.maxObjects = 2;
+            w.maximumSpawnCount = 2;
+            w.spawnObjectAtWaveStart = true;
+            w.generationTopRegion = new Bounds(new Vector3(9, 34), new Vector3(14, 2));
+            w.topSpawnRate = 1; w.leftSpawnRate = w.rightSpawnRate = 0;
+            w.childWaveIDs = new int[0];
+        });
+
         static GameObject Wall(string name, int layer, Vector3 center, Vector2 size, GameObject parent)
         {
             var w = Obj(name, parent);
@@ -181,9 +193,9 @@ namespace Host
             gc.blurEffectRenderer = blur;
             gc.screenShakerTarget = stage.transform;
 
-            var ground = Wall("Ground", LayerGround, new Vector3(9, 0), new Vector2(40, 2), stage).AddComponent<Game.PhysicsEvents>();
-            Wall("WallLeft", LayerWall, new Vector3(-0.5f, 30), new Vector2(1, 60), stage);
-            Wall("WallRight", LayerWall, new Vector3(18.5f, 30), new Vector2(1, 60), stage);
+            var ground = Wall("Ground", LayerGround, new Vector3(9, -9), new Vector2(60, 20), stage).AddComponent<Game.PhysicsEvents>();
+            Wall("WallLeft", LayerWall, new Vector3(-10, 500), new Vector2(20, 1000), stage);
+            Wall("WallRight", LayerWall, new Vector3(28, 500), new Vector2(20, 1000), stage);
             gc.groundControl = Add<GroundControl>("GroundControl", null, g => g.groundPhysicsObject = ground);
 
             // Falling objects: the main creator first (it is HostileObjectCreator.Inst), then the special one.
@@ -193,7 +205,7 @@ namespace Host
                 c.isMainObjectCreator = true;
                 c.objectParent = objects;
                 c.coinBonusObject = Load<CoinBonusHostileObject>("Prefabs/Objects/CoinBonus");
-                c.waveCompleteBonusObjects = new HostileObject[0];
+                c.waveCompleteBonusObjects = new[] { Load<HostileObject>("Prefabs/Objects/Drone") };
                 c.healthCounterPrefab = (GameObject)Resources.Load("Prefabs/UI/HealthGauge");
             });
             var specialObjects = PixelSpace("SpecialObjects", stage, LayerHostile);
@@ -205,7 +217,8 @@ namespace Host
             });
             gc.specialLevelControl = Add<SpecialLevelControl>("SpecialLevelControl", null, s =>
             {
-                s.objectCreator = specialCreator; s.specialObjectParent = specialObjects; s.specialWaves = new WaveConfig[0];
+                s.objectCreator = specialCreator; s.specialObjectParent = specialObjects;
+                s.specialWaves = new[] { SpecialWave(s.gameObject, 901, "CoinBooster", "ScoreBooster", "MagazineBooster"), SpecialWave(s.gameObject, 902, "BulletCreator", "DroneCreator") };
             });
 
             // HUD, score and waves (the magazine display first: weapons report to it from their Start).
@@ -247,7 +260,7 @@ namespace Host
             });
 
             var score = Add<ScoreControl>("ScoreControl", null, s => s.inGameHUD = gc.inGameHUD);
-            gc.levelControl = Add<LevelControl>("LevelControl", null, l => { l.scoreControl = score; l.maxDiscoveryLevel = 1; l.testWaveConfigs = new WaveConfig[0]; });
+            gc.levelControl = Add<LevelControl>("LevelControl", null, l => { l.scoreControl = score; l.maxDiscoveryLevel = 5; l.testWaveConfigs = new WaveConfig[0]; });
             var notifiers = Add<ChallengeCompleteNotifierParent>("ChallengeNotifiers", hud, n =>
             {
                 n.challengeNotifierPrefab = (GameObject)Resources.Load("Prefabs/UI/ChallengeComplete");

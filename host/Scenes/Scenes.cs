@@ -15,6 +15,7 @@ namespace Host
             RegisterLobby();
             RegisterGame();
             RegisterWeapons();
+            RegisterObjects();
             Resources.Register("Sound/BGM/BGM_Object", () => Obj("BGM_Object").AddComponent<AudioSource>().gameObject);
             Resources.Register("Sound/SFX/SFX_Object", () => Obj("SFX_Object").AddComponent<AudioSource>().gameObject);
         }

@@ -58,6 +58,9 @@ namespace UnityEngine
             int first = behaviours.Count;
             building++;
             try { builder(); } finally { building--; }
+            // Loaded scenes and instantiated prefabs are deserialized: no serialized array, list or
+            // string of theirs is null.
+            foreach (var mb in behaviours.Skip(first).ToList()) Cloner.FillEmpty(mb);
             foreach (var mb in behaviours.Skip(first).ToList())
                 if (!mb.destroyed && mb.gameObject.activeInHierarchy) Wake(mb);
         }
@@ -392,6 +395,18 @@ namespace UnityEngine
             if (t.IsArray) return Serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
             return t.IsValueType || t.IsSerializable;
+        }
+
+        internal static void FillEmpty(object c)
+        {
+            foreach (var fi in Fields(c.GetType()))
+            {
+                if (fi.GetValue(c) != null) continue;
+                Type t = fi.FieldType;
+                if (t == typeof(string)) fi.SetValue(c, "");
+                else if (t.IsArray) fi.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) fi.SetValue(c, Activator.CreateInstance(t));
+            }
         }
 
         static void CopyFields(object from, object to, Dictionary<Object, Object> map)

@@ -152,7 +152,7 @@ namespace UnityEngine
                     if (a.isTrigger || c.isTrigger)
                     {
                         string msg = enter ? "OnTriggerEnter2D" : "OnTriggerStay2D";
-                        messages.Add(() => { Send(a.gameObject, msg, c); Send(c.gameObject, msg, a); });
+                        messages.Add(() => { Send(a, msg, c); Send(c, msg, a); });
                         continue;
                     }
                     Vector2 relative = (rc != null ? rc.velocity : Vector2.zero) - (ra != null ? ra.velocity : Vector2.zero);
@@ -161,18 +161,22 @@ namespace UnityEngine
                         messages.Add(() =>
                         {
                             var contact = new[] { new ContactPoint2D { point = point, normal = normal } };
-                            Send(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = c, otherCollider = a, contacts = contact, relativeVelocity = relative });
-                            Send(c.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = c, contacts = contact, relativeVelocity = -relative });
+                            Send(a, "OnCollisionEnter2D", new Collision2D { collider = c, otherCollider = a, contacts = contact, relativeVelocity = relative });
+                            Send(c, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = c, contacts = contact, relativeVelocity = -relative });
                         });
                 }
             touching = now;
             foreach (var m in messages) m();
         }
 
-        static void Send(GameObject g, string message, object arg)
+        /// <summary>To the collider's object and, when the body sits on a parent, to the body's object too.</summary>
+        static void Send(Collider2D c, string message, object arg)
         {
-            if (!g) return;
-            foreach (var mb in g.GetComponents<MonoBehaviour>()) if (mb.enabled) Messages.Send(mb, message, arg);
+            var targets = new List<GameObject> { c.gameObject };
+            var body = c.attachedRigidbody;
+            if (body != null && body.gameObject != c.gameObject) targets.Add(body.gameObject);
+            foreach (var g in targets)
+                if (g) foreach (var mb in g.GetComponents<MonoBehaviour>()) if (mb.enabled) Messages.Send(mb, message, arg);
         }
 
         static float Bounciness(Collider2D a, Collider2D c) =>

@@ -25,7 +25,7 @@ public class BootTests
         using var p = new Player().Start();
         Assert.True(p.Logged("local data get"));
         Assert.True(p.Logged("F_DATA_LOADED {DataSource=0"));
-        Assert.Equal(3, JsonParser.ArrWaveConfig.Count);
+        Assert.Equal(JsonParser.gameInfo.wave_config.Count, JsonParser.ArrWaveConfig.Count);
         Assert.Equal(JsonParser.gameInfo.weapon_list.Count, DEFINE.MAX_WEAPON);
         Assert.Equal("IntroScene", p.Scene);
     }
