@@ -61,7 +61,7 @@ namespace Host
                 b.explosion = LoadBullet<Bullet>("Explosion");
                 b.scalingPart = Obj("ScalingPart", b.gameObject).transform;
             });
-            BulletPrefab<FreezingBullet>("Freezing", 0.4f, b => b.statusFX = StatusFX("Freeze"));
+            BulletPrefab<FreezingBullet>("Freezing", 0.4f, b => { b.statusFX = StatusFX("Freeze"); b.criticalChance = 1; });
             BulletPrefab<FreezeExplosionBullet>("FreezeExplosion", 2f, b => { b.statusFX = StatusFX("Freeze"); b.lifeTime = 0.1f; b.life = 99; });
             BulletPrefab<PoisonBullet>("Poison", 0.4f, b => { b.statusFX = StatusFX("Poison"); b.criticalFX = StatusFX("Critical"); });
             BulletPrefab<PoisonExplosionBullet>("PoisonExplosion", 2f, b => { b.statusFX = StatusFX("Poison"); b.lifeTime = 0.1f; b.life = 99; });

@@ -42,7 +42,7 @@ public class GameTests
     public void J27_a_round_shows_the_three_quests_then_the_cut_in_then_starts_with_the_chosen_turret()
     {
         using var p = new Player();
-        p.StartRound(gc => Assert.Contains("label Label_Quest_2: Destroy 20 objects", p.Do("show")));
+        p.StartRound(gc => Assert.Contains("label Label_Quest_2: Destroy 20 falling objects", p.Do("show")));
         Assert.True(GameControl.isPlayingGame());
         Assert.Equal(26, TurretManager.Inst.turrets[0].weaponID);
         Assert.Equal(new[] { 1, 2, 3 }, GameResult.lastGame.challenges.Select(c => c.challengeConfig.challengeID));

@@ -61,7 +61,7 @@ public sealed class Player : IDisposable
     }
 
     /// <summary>A returning player who has seen the tutorial starts a round from the lobby.</summary>
-    public Player StartRound(Action<Game.GameControl> beforeStart = null, int weapon = 26)
+    public Player StartRound(Action<Game.GameControl> beforeStart = null, int weapon = 26, int[] quests = null)
     {
         Start();
         Do("click Btn_Next", "click Btn_Next");
@@ -69,6 +69,12 @@ public sealed class Player : IDisposable
         ELNOVO.Global.GLOBAL.bWeaponoPurchasedList[weapon] = true;
         ELNOVO.Manager.DataMgr.Inst.SaveWeaponData();
         Prj.Manager.SendInfoMgr.Inst.iSelectWeaponId = weapon;
+        if (quests != null)
+        {
+            ELNOVO.Global.GLOBAL.iSelectChallengeList.Clear();
+            ELNOVO.Global.GLOBAL.iSelectChallengeList.AddRange(quests);
+            ELNOVO.Manager.DataMgr.Inst.SaveChallengeData();
+        }
         ELNOVO.Manager.DataMgr.Inst.SaveData();
         ToLobby();
         Prj.Manager.PopupMgr.Inst.HidePopupNow();

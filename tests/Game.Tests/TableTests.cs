@@ -25,7 +25,7 @@ public class TableTests
         {
             id = 3, type = 2, description = "from the data, ignored", quota = 20, wave_config_id = -1, objects = ""
         });
-        Assert.Equal("Destroy 20 objects", config.description);
+        Assert.Equal("Destroy 20 falling objects", config.description);
         Assert.Equal(ChallengeConfig.ChallengeType.DESTROY, config.type);
     }
 
