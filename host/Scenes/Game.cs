@@ -180,7 +180,7 @@ namespace Host
             return w;
         }
 
-        static void GameScene()
+        internal static void GameScene()
         {
             var cam = Add<Camera>("Main Camera");
             cam.tag = "MainCamera";
@@ -336,6 +336,30 @@ namespace Host
             gc.unpauseCountdown.gameObject.SetActive(false);
 
             gc.tutorialCutIn = Tutorial(gc, magazine);
+            // Played alone, with none of FirstScene's managers, the scene runs in test mode on its own
+            // waves and challenges, with the test tools in it.
+            if (Prj.Manager.SendInfoMgr.Inst == null) TestMode(gc, hud);
+        }
+
+        static void TestMode(GameControl gc, GameObject hud)
+        {
+            var tests = Obj("TestConfigs");
+            gc.levelControl.testLabel = Label("Label_Test", hud);
+            gc.levelControl.testWaveConfigs = new[] { SpecialWave(tests, 1001, "Ball"), SpecialWave(tests, 1002, "Ball", "Splitter"), SpecialWave(tests, 1003, "Spawner", "Trigger") };
+            foreach (var w in gc.levelControl.testWaveConfigs) { w.waveDuration = 10; w.maximumSpawnCount = -1; w.maxObjects = 4; w.objectRefillInterval = 2; }
+            gc.challengeControl.testChallenges = new[]
+            {
+                Add<ChallengeConfig>("TestChallenge_1", tests, c => { c.challengeID = 1; c.type = ChallengeConfig.ChallengeType.HIT; c.quota = 10; c.description = "Hit balls 10 times"; c.targetObjects = new[] { (GameObject)Resources.Load("Prefabs/Objects/Ball") }; c.waveConfigID = -1; }),
+                Add<ChallengeConfig>("TestChallenge_2", tests, c => { c.challengeID = 2; c.type = ChallengeConfig.ChallengeType.SURVIVE; c.quota = 30; c.description = "Survive for 30 seconds"; c.waveConfigID = -1; }),
+            };
+            Add<TestChallengeCounter>("TestChallengeCounter", hud, t => { t.counterText = Label("Label_Counter", hud); t.targetObjectParent = Obj("CounterTargets", hud); });
+            Add<Game.Test.TestScript>("TestScript", null, t =>
+            {
+                t.bulletToCreate = LoadBullet<Bullet>("TrampolineShield");
+                t.useFixedBulletPosition = true;
+                t.fixedBulletPosition = new Vector3(2, 4);
+                t.activationFX = StatusFX("Critical");
+            });
         }
 
         static TutorialCutIn Tutorial(GameControl gc, MagazineDisplay magazine)

@@ -16,6 +16,7 @@ namespace Host
             RegisterGame();
             RegisterWeapons();
             RegisterObjects();
+            RegisterTools();
             Resources.Register("Sound/BGM/BGM_Object", () => Obj("BGM_Object").AddComponent<AudioSource>().gameObject);
             Resources.Register("Sound/SFX/SFX_Object", () => Obj("SFX_Object").AddComponent<AudioSource>().gameObject);
         }
@@ -40,7 +41,7 @@ namespace Host
             Add<UILabel>(name, parent, l => l.text = text);
 
         /// <summary>A button that calls the method on the target when clicked.</summary>
-        public static GameObject Button(string name, GameObject parent, MonoBehaviour target, string method, params UnityEngine.Object[] args)
+        public static GameObject Button(string name, GameObject parent, MonoBehaviour target, string method, params object[] args)
         {
             var b = Add<UIButton>(name, parent);
             b.onClick.Add(new EventDelegate(target, method, args));

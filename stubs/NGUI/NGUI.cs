@@ -12,15 +12,15 @@ public class EventDelegate
 {
     public MonoBehaviour target;
     public string methodName;
-    public Object[] parameters;
+    public object[] parameters;
     public EventDelegate() { }
-    public EventDelegate(MonoBehaviour target, string methodName, params Object[] parameters)
+    public EventDelegate(MonoBehaviour target, string methodName, params object[] parameters)
     {
         this.target = target; this.methodName = methodName; this.parameters = parameters;
     }
     public void Execute()
     {
-        if (target) Messages.Send(target, methodName, parameters?.Cast<object>().ToArray() ?? Array.Empty<object>());
+        if (target) Messages.Send(target, methodName, parameters ?? Array.Empty<object>());
     }
     public static void Execute(List<EventDelegate> list)
     {

@@ -46,8 +46,8 @@ namespace Game.Challenge
                 
                 Debug.Log("Challenge: " + _challenges[i].description);
                 // Challenges already cleared by the player are loaded at full quota so they start
-                // completed.
-                if (ELNOVO.Global.GLOBAL.bChallengeList[_challenges[i].challengeID])
+                // completed. The scene's test challenges run without saved progress.
+                if (ELNOVO.Global.GLOBAL.bChallengeList != null && ELNOVO.Global.GLOBAL.bChallengeList[_challenges[i].challengeID])
                     _challenges[i].progress = _challenges[i].quota;
                 //Player have finished the challenge
 				activeChallenges[i] = new ActiveChallenge(this, _challenges[i], _challenges[i].progress);
