@@ -302,12 +302,8 @@ namespace Host
             var rows = Objs("Quest", slide.gameObject, 3);
             slide.gQuestNormal = rows.Select((r, i) => Obj("Normal_" + i, r)).ToArray();
             slide.gQuestClear = rows.Select((r, i) => Obj("Clear_" + i, r)).ToArray();
-            slide.lbQuestNormal = Labels("Label_Quest", slide.gQuestNormal);
-            slide.lbQuestNormalProgress = Labels("Label_QuestProgress", slide.gQuestNormal);
-            slide.lbQuestNormalQuota = Labels("Label_QuestQuota", slide.gQuestNormal);
-            slide.lbQuestClear = Labels("Label_QuestClear", slide.gQuestClear);
-            slide.lbQuestClearProgress = Labels("Label_QuestClearProgress", slide.gQuestClear);
-            slide.lbQuestClearQuota = Labels("Label_QuestClearQuota", slide.gQuestClear);
+            (slide.lbQuestNormal, slide.lbQuestNormalProgress, slide.lbQuestNormalQuota, slide.lbQuestClear, slide.lbQuestClearProgress, slide.lbQuestClearQuota) =
+                QuestLabels(slide.gQuestNormal, slide.gQuestClear);
             slide.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(slide, "tweenOut"));
             slide.gameObject.SetActive(false);
 
@@ -428,6 +424,11 @@ namespace Host
         }
 
         // ---- the game scene's popups -------------------------------------------------------------------
+        /// <summary>The labels of three quest rows: description, progress and quota, normal and cleared.</summary>
+        static (UILabel[], UILabel[], UILabel[], UILabel[], UILabel[], UILabel[]) QuestLabels(GameObject[] normal, GameObject[] clear) =>
+            (Labels("Label_Quest", normal), Labels("Label_QuestProgress", normal), Labels("Label_QuestQuota", normal),
+             Labels("Label_QuestClear", clear), Labels("Label_QuestClearProgress", clear), Labels("Label_QuestClearQuota", clear));
+
         static GameObject ContinuePopup()
         {
             var p = Add<PopupContinue>("Popup_Continue");
@@ -448,19 +449,11 @@ namespace Host
             }
             p.gTypeA = Layout("A", out p.gAdBtnA, out p.gQuestNormal, out p.gQuestClear);
             p.lbCoin = Label("Label_MyCoin", p.gTypeA);
-            p.lbQuestNormal = Labels("Label_Quest", p.gQuestNormal);
-            p.lbQuestNormalNumber1 = Labels("Label_QuestProgress", p.gQuestNormal);
-            p.lbQuestNormalNumber2 = Labels("Label_QuestQuota", p.gQuestNormal);
-            p.lbQuestClear = Labels("Label_QuestClear", p.gQuestClear);
-            p.lbQuestClearNumber1 = Labels("Label_QuestClearProgress", p.gQuestClear);
-            p.lbQuestClearNumber2 = Labels("Label_QuestClearQuota", p.gQuestClear);
+            (p.lbQuestNormal, p.lbQuestNormalNumber1, p.lbQuestNormalNumber2, p.lbQuestClear, p.lbQuestClearNumber1, p.lbQuestClearNumber2) =
+                QuestLabels(p.gQuestNormal, p.gQuestClear);
             p.gTypeB = Layout("B", out p.gAdBtnB, out p.gQuestNormal2, out p.gQuestClear2);
-            p.lbQuestNormal2 = Labels("Label_Quest", p.gQuestNormal2);
-            p.lbQuestNormalNumber2_1 = Labels("Label_QuestProgress", p.gQuestNormal2);
-            p.lbQuestNormalNumber2_2 = Labels("Label_QuestQuota", p.gQuestNormal2);
-            p.lbQuestClear2 = Labels("Label_QuestClear", p.gQuestClear2);
-            p.lbQuestClearNumber2_1 = Labels("Label_QuestClearProgress", p.gQuestClear2);
-            p.lbQuestClearNumber2_2 = Labels("Label_QuestClearQuota", p.gQuestClear2);
+            (p.lbQuestNormal2, p.lbQuestNormalNumber2_1, p.lbQuestNormalNumber2_2, p.lbQuestClear2, p.lbQuestClearNumber2_1, p.lbQuestClearNumber2_2) =
+                QuestLabels(p.gQuestNormal2, p.gQuestClear2);
             Button("Btn_Close", go, p, "TouchClose");
             return go;
         }
@@ -469,18 +462,12 @@ namespace Host
         {
             var p = Add<PopupPause>("Popup_Pause");
             var go = p.gameObject;
-            var bgm = Button("Btn_Bgm", go, p, "TouchBgm");
-            p.gBgm = new[] { Label("Label_BgmOff", bgm, "Music: off").gameObject, Label("Label_BgmOn", bgm, "Music: on").gameObject };
-            var sfx = Button("Btn_Sfx", go, p, "TouchSfx");
-            p.gSfx = new[] { Label("Label_SfxOff", sfx, "Sound: off").gameObject, Label("Label_SfxOn", sfx, "Sound: on").gameObject };
+            p.gBgm = Toggle("Bgm", go, p, "TouchBgm", "Music");
+            p.gSfx = Toggle("Sfx", go, p, "TouchSfx", "Sound");
             p.gQuestNormal = Objs("Normal", go, 3);
             p.gQuestClear = Objs("Clear", go, 3);
-            p.lbQuestNormal = Labels("Label_Quest", p.gQuestNormal);
-            p.lbQuestNormalNumber1 = Labels("Label_QuestProgress", p.gQuestNormal);
-            p.lbQuestNormalNumber2 = Labels("Label_QuestQuota", p.gQuestNormal);
-            p.lbQuestClear = Labels("Label_QuestClear", p.gQuestClear);
-            p.lbQuestClearNumber1 = Labels("Label_QuestClearProgress", p.gQuestClear);
-            p.lbQuestClearNumber2 = Labels("Label_QuestClearQuota", p.gQuestClear);
+            (p.lbQuestNormal, p.lbQuestNormalNumber1, p.lbQuestNormalNumber2, p.lbQuestClear, p.lbQuestClearNumber1, p.lbQuestClearNumber2) =
+                QuestLabels(p.gQuestNormal, p.gQuestClear);
             Button("Btn_Resume", go, p, "TouchClose");
             Button("Btn_Home", go, p, "TouchHome");
             return go;

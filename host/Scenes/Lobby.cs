@@ -186,14 +186,19 @@ namespace Host
             return go;
         }
 
+        /// <summary>An on/off button: its off and on labels, as the sound popups show them.</summary>
+        static GameObject[] Toggle(string name, GameObject parent, MonoBehaviour target, string method, string text)
+        {
+            var b = Button("Btn_" + name, parent, target, method);
+            return new[] { Label("Label_" + name + "Off", b, text + ": off").gameObject, Label("Label_" + name + "On", b, text + ": on").gameObject };
+        }
+
         static GameObject ConfigPopup()
         {
             var p = Add<PopupConfig>("Popup_Config");
             var go = p.gameObject;
-            var bgm = Button("Btn_Bgm", go, p, "TouchBgm");
-            p.gBgm = new[] { Label("Label_BgmOff", bgm, "Music: off").gameObject, Label("Label_BgmOn", bgm, "Music: on").gameObject };
-            var sfx = Button("Btn_Sfx", go, p, "TouchSfx");
-            p.gSfx = new[] { Label("Label_SfxOff", sfx, "Sound: off").gameObject, Label("Label_SfxOn", sfx, "Sound: on").gameObject };
+            p.gBgm = Toggle("Bgm", go, p, "TouchBgm", "Music");
+            p.gSfx = Toggle("Sfx", go, p, "TouchSfx", "Sound");
             Button("Btn_Achievement", go, p, "TouchAchievement");
             Button("Btn_Like", go, p, "TouchLike");
             Button("Btn_Rate", go, p, "TouchRate");

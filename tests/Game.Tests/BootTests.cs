@@ -103,6 +103,21 @@ public class BootTests
     }
 
     [Fact]
+    public void J4_once_every_quest_is_cleared_new_ones_are_cloned_with_their_base_quest_text()
+    {
+        using var p = new Player().Start();
+        ChallengeMgr.Inst.CompleteChallenges(JsonParser.ArrChallengeConfig.Keys.ToList());
+        ChallengeMgr.Inst.CheckAllClearChallenges();
+        var ids = GLOBAL.iSelectChallengeList.ToList();
+        Assert.Equal(3, ids.Count);
+        Assert.All(ids, id => Assert.True(id >= 10000));
+        Assert.All(ids, id => Assert.Equal(JsonParser.ArrChallengeConfig[id % 10000].description, JsonParser.ArrChallengeConfig[id].description));
+        p.Start();
+        Assert.Equal(ids, GLOBAL.iSelectChallengeList);
+        Assert.All(ids, id => Assert.True(JsonParser.ArrChallengeConfig.ContainsKey(id)));
+    }
+
+    [Fact]
     public void J5_a_scene_change_shows_the_loading_overlay_until_the_scene_is_in()
     {
         using var p = new Player().Start();

@@ -13,13 +13,10 @@ public class GameTests
     static GameControl Control => Object.FindObjectOfType<GameControl>();
     static int Score => Object.FindObjectOfType<ScoreControl>().score;
 
-    /// <summary>A still object placed by the game's own creator, out of the waves' way.</summary>
     static HostileObject Place(Vector3 at, float health = 1000)
     {
-        var prefab = (GameObject)Resources.Load("Prefabs/Objects/Ball");
-        var h = HostileObjectCreator.Inst.generateHostileObject(prefab, Vector2.zero, at).GetComponent<HostileObject>();
+        var h = Player.Place("Ball", at);
         h.setMaxHealth(health);
-        h.GetComponent<Rigidbody2D>().gravityScale = 0;
         return h;
     }
 

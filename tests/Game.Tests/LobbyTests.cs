@@ -147,13 +147,18 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J26_the_back_key_asks_before_quitting()
+    public void J6_J26_the_back_key_opens_the_quit_popup_over_a_blur_and_closing_it_removes_both()
     {
         using var p = new Player().ToLobby();
         PopupMgr.Inst.HidePopupNow();
+        var blur = GameObject.Find("NGUI Camera").GetComponent<UnityStandardAssets.ImageEffects.BlurOptimized>();
         Assert.Contains("label Label_Question: Quit the game?", p.Do("back", "show"));
+        Assert.True(blur.enabled);
+        Assert.True(GLOBAL.bPopupShow);
         p.Do("click Btn_Close", "wait 0.1");
         Assert.DoesNotContain("Quit the game?", p.Do("show"));
+        Assert.False(blur.enabled);
+        Assert.False(GLOBAL.bPopupShow);
         p.Do("back", "click Btn_Exit");
         Assert.True(Engine.QuitRequested);
     }

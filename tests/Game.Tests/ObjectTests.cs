@@ -25,12 +25,7 @@ public class ObjectTests
         return p;
     }
 
-    static HostileObject Place(string name, Vector3 at, bool still = true)
-    {
-        var h = HostileObjectCreator.Inst.generateHostileObject((GameObject)Resources.Load("Prefabs/Objects/" + name), Vector2.zero, at).GetComponent<HostileObject>();
-        if (still) h.GetComponent<Rigidbody2D>().gravityScale = 0;
-        return h;
-    }
+    static HostileObject Place(string name, Vector3 at, bool still = true) => Player.Place(name, at, still);
 
     static Bullet Shot(string bullet = "Plain") => Object.Instantiate((GameObject)Resources.Load("Prefabs/Bullets/" + bullet), TurretManager.Inst.objectParent.transform).GetComponent<Bullet>();
 

@@ -84,6 +84,15 @@ public sealed class Player : IDisposable
         return this;
     }
 
+    /// <summary>An object put in play by the game's own creator, held in the air unless it should fall.</summary>
+    public static Game.Objects.HostileObject Place(string name, Vector3 at, bool still = true)
+    {
+        var prefab = (GameObject)Resources.Load("Prefabs/Objects/" + name);
+        var h = Game.HostileObjectCreator.Inst.generateHostileObject(prefab, Vector2.zero, at).GetComponent<Game.Objects.HostileObject>();
+        if (still) h.GetComponent<Rigidbody2D>().gravityScale = 0;
+        return h;
+    }
+
     public string Do(params string[] commands) => string.Concat(commands.Select(GameHost.Execute));
     public bool Logged(string text) => Log.Any(l => l.Contains(text));
     public string Scene => Engine.ActiveScene;

@@ -15,9 +15,7 @@ public class ResultTests
 
     static void KillABall(Player p)
     {
-        var prefab = (GameObject)Resources.Load("Prefabs/Objects/Ball");
-        var h = HostileObjectCreator.Inst.generateHostileObject(prefab, Vector2.zero, new Vector3(9, 14)).GetComponent<HostileObject>();
-        h.GetComponent<Rigidbody2D>().gravityScale = 0;
+        Player.Place("Ball", new Vector3(9, 14));
         p.Do("wait 0.3", "touch 360 400", "wait 1.5", "release");
     }
 

@@ -35,10 +35,8 @@ public class WeaponTests
 
     static HostileObject Place(Vector3 at, float health = 1000)
     {
-        var prefab = (GameObject)Resources.Load("Prefabs/Objects/Ball");
-        var h = HostileObjectCreator.Inst.generateHostileObject(prefab, Vector2.zero, at).GetComponent<HostileObject>();
+        var h = Player.Place("Ball", at);
         h.setMaxHealth(health);
-        h.GetComponent<Rigidbody2D>().gravityScale = 0;
         return h;
     }
 
