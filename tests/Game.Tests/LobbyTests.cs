@@ -162,4 +162,18 @@ public class LobbyTests
         p.Do("back", "click Btn_Exit");
         Assert.True(Engine.QuitRequested);
     }
+
+    [Fact]
+    public void J25_rank_and_share_record_the_visit_and_the_share_panels_toggle()
+    {
+        using var p = new Player().StartRound();
+        p.Do("back", "click Btn_Home", "wait 1");
+        p.Do("click Btn_Rank");
+        Assert.True(p.Logged("Analytics Accessed_Leaderboards"));
+        Assert.Equal(1, ELNOVO.Game.SaveData.Inst.ranking);
+        Assert.Contains("button Btn_ShareScore", p.Do("click Btn_ShareScoreOpen", "show"));
+        p.Do("click Btn_ShareScore");
+        Assert.Equal(1, ELNOVO.Game.SaveData.Inst.share);
+        Assert.DoesNotContain("button Btn_ShareScore\n", p.Do("show"));
+    }
 }

@@ -196,19 +196,21 @@ public class ObjectTests
     }
 
     [Fact]
-    public void J34_hit_and_destroy_quests_count_and_a_timed_quest_fails_when_time_runs_out()
+    public void J34_survive_and_destroy_quests_complete_and_a_timed_quest_fails_when_time_runs_out()
     {
-        using var p = new Player().StartRound(gc => gc.groundControl.maxHealth = 100000, quests: new[] { 2, 3, 8 });
+        using var p = new Player().StartRound(gc => gc.groundControl.maxHealth = 100000, quests: new[] { 1, 3, 8 });
         Control.lockLevelProgress();
         var quests = GameResult.lastGame.challenges;
         var ball = Place("Ball", new Vector3(9, 20));
         p.Do("wait 0.3");
         Hit(ball, 1);
+        Assert.Equal(0, quests[1].progress);
         Hit(ball, 100);
-        Assert.Equal(2, quests[0].progress);
         Assert.Equal(1, quests[1].progress);
         Control.StartCoroutine(Control.unlockLevelProgressAfter(0));
         for (int i = 0; i < 120 && !quests[2].isFailed; i++) p.Do("wait 1");
+        Assert.True(quests[0].isCompleted);
+        Assert.Equal(60, quests[0].progress);
         Assert.True(quests[2].isStarted);
         Assert.True(quests[2].isFailed);
         Assert.True(quests[2].timeElapsed > 90);

@@ -186,4 +186,20 @@ public class WeaponTests
         Assert.True(GameResult.lastGame.rewardCoins >= 5);
         Assert.IsType<HanzoBullet>(weapon.bulletToFire);
     }
+
+    [Fact]
+    public void The_random_turret_changes_its_turret_as_waves_change()
+    {
+        using var p = new Player().StartRound(weapon: 37);
+        var mystery = (RandomTurret)TurretManager.Inst.turrets[0];
+        var current = typeof(RandomTurret).GetField("_currentTurret", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var seen = new System.Collections.Generic.HashSet<object>();
+        for (int wave = 1; wave <= 20; wave++)
+        {
+            TurretManager.Inst.onWaveChanged(wave);
+            seen.Add(current.GetValue(mystery));
+        }
+        Assert.True(seen.Count > 1);
+        Assert.All(seen, t => Assert.Contains(t, mystery.randomTurrets));
+    }
 }
