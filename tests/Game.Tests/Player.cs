@@ -85,11 +85,12 @@ public sealed class Player : IDisposable
     }
 
     /// <summary>An object put in play by the game's own creator, held in the air unless it should fall.</summary>
-    public static Game.Objects.HostileObject Place(string name, Vector3 at, bool still = true)
+    public static Game.Objects.HostileObject Place(string name, Vector3 at, bool still = true, float health = 0)
     {
         var prefab = (GameObject)Resources.Load("Prefabs/Objects/" + name);
         var h = Game.HostileObjectCreator.Inst.generateHostileObject(prefab, Vector2.zero, at).GetComponent<Game.Objects.HostileObject>();
         if (still) h.GetComponent<Rigidbody2D>().gravityScale = 0;
+        if (health > 0) h.setMaxHealth(health);
         return h;
     }
 

@@ -33,12 +33,7 @@ public class WeaponTests
     }
     static T Weapon<T>() where T : Weapon => TurretManager.Inst.turrets[0].GetComponentInChildren<T>();
 
-    static HostileObject Place(Vector3 at, float health = 1000)
-    {
-        var h = Player.Place("Ball", at);
-        h.setMaxHealth(health);
-        return h;
-    }
+    static HostileObject Place(Vector3 at, float health = 1000) => Player.Place("Ball", at, health: health);
 
     [Fact]
     public void J28_J33_a_weapon_bought_in_the_lobby_is_the_turret_of_the_next_round()
