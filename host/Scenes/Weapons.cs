@@ -55,6 +55,8 @@ namespace Host
                 b.lifeTime = 0.1f; b.life = 99; b.destroysSelfOnCollide = false;
             });
             BulletPrefab<ExplosiveBullet>("Explosive", 0.4f, b => b.explosion = LoadBullet<Bullet>("Explosion"));
+            BulletPrefab<ExplosiveBullet>("FrostBomb", 0.5f, b => b.explosion = LoadBullet<Bullet>("FreezeExplosion"));
+            BulletPrefab<ExplosiveBullet>("VenomBomb", 0.5f, b => b.explosion = LoadBullet<Bullet>("PoisonExplosion"));
             BulletPrefab<DelayedVelocityExplosiveBullet>("DelayedExplosive", 0.4f, b => b.explosion = LoadBullet<Bullet>("Explosion"));
             BulletPrefab<SeparatedExplosiveBullet>("SeparatedExplosive", 0.5f, b =>
             {
@@ -173,7 +175,8 @@ namespace Host
                 }).ToArray();
             });
             TurretPrefab<BasicWeapon>("FreezeRay", "Freezing", w => w.delayBetweenFire = 0.3f);
-            TurretPrefab<BasicWeapon>("FreezeBlast", "FrozenOrb", w => w.delayBetweenFire = 0.5f);
+            TurretPrefab<BasicWeapon>("FreezeBlast", "FrostBomb", w => w.delayBetweenFire = 0.5f);
+            TurretPrefab<BasicWeapon>("VenomBomber", "VenomBomb", w => w.delayBetweenFire = 0.3f);
             TurretPrefab<BasicWeapon>("Poison", "Poison", w => w.delayBetweenFire = 0.3f);
             TurretPrefab<BasicWeapon>("ShootingTrail", "ShootingTrail", w => w.delayBetweenFire = 0.4f);
             TurretPrefab<BasicWeapon>("Spider", "Spider", w => { w.delayBetweenFire = 1f; w.bulletSpeed = 10; });
@@ -183,7 +186,7 @@ namespace Host
             {
                 var t = Add<TransformTurret>("Turret_Fever");
                 t.baseTurret = UnityEngine.Object.Instantiate((GameObject)Resources.Load("Prefabs/Turrets/Starter"), t.transform).GetComponent<Turret>();
-                t.feverTurret = UnityEngine.Object.Instantiate((GameObject)Resources.Load("Prefabs/Turrets/Poison"), t.transform).GetComponent<Turret>();
+                t.feverTurret = UnityEngine.Object.Instantiate((GameObject)Resources.Load("Prefabs/Turrets/VenomBomber"), t.transform).GetComponent<Turret>();
                 t.feverCounterText = Label("Label_Fever", t.gameObject);
                 return t.gameObject;
             });

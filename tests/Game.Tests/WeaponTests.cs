@@ -162,7 +162,7 @@ public class WeaponTests
         p.Do("wait 0.3", "touch 360 400", "wait 1", "release");
         HostileObjectCreator.Inst.destroyAllObjects();
         p.Do("wait 0.5", "touch 360 400", "release", "wait 0.05");
-        Assert.IsType<PoisonBullet>(Bullets.OrderBy(b => b.getRemainingLifetime()).Last());
+        Assert.Equal("VenomBomb", Bullets.OrderBy(b => b.getRemainingLifetime()).Last().name);
         Assert.EndsWith("%", fever.feverCounterText.text);
         p.Do("wait " + fever.feverTransformDuration, "touch 360 400", "release", "wait 0.05");
         Assert.IsType<PlainBullet>(Bullets.OrderBy(b => b.getRemainingLifetime()).Last());
