@@ -237,4 +237,35 @@ public class ObjectTests
         p.Do("wait 1.6");
         Assert.Contains("label Label_Notice: All quests clear!", p.Do("show"));
     }
+
+    [Fact]
+    public void J30_special_objects_leave_bullets_drones_and_webs_behind_and_paws_swat_objects_down()
+    {
+        using var p = Calm();
+        var creator = Place("BulletCreator", new Vector3(4, 25));
+        var droneCreator = Place("DroneCreator", new Vector3(9, 25));
+        var magazine = Place("MagazineBooster", new Vector3(14, 25));
+        p.Do("wait 0.3");
+        Hit(creator, 100);
+        Hit(droneCreator, 100);
+        Hit(magazine, 100);
+        var bullets = TurretManager.Inst.objectParent.GetComponentsInChildren<Bullet>();
+        Assert.Contains(bullets, b => b.name == "FreezeExplosion");
+        Assert.Contains(bullets, b => b.name == "RangedDrone");
+        Assert.True(Object.FindObjectOfType<MagazineDisplay>().magazineBoostFX.activeSelf);
+
+        var spider = Place("Spider", new Vector3(9, 24));
+        for (int i = 0; i < 100 && !Objects.Any(o => o.name == "SpiderWeb"); i++) p.Do("wait 0.1");
+        var web = Objects.First(o => o.name == "SpiderWeb");
+        var caught = Place("Small", web.transform.position + new Vector3(1.8f, 3), still: false);
+        caught.GetComponent<Rigidbody2D>().gravityScale = 1;
+        p.Do("wait 1");
+        Assert.Equal(RigidbodyConstraints2D.FreezePosition, caught.GetComponent<Rigidbody2D>().constraints);
+
+        var paw = Place("FlatterPaw", new Vector3(3, 15));
+        var ball = Place("Ball", new Vector3(6, 15));
+        p.Do("wait 0.5");
+        // The swat sends the object down at 7 to 10 units a second, 30 to 60 degrees off vertical.
+        Assert.InRange(ball.GetComponent<Rigidbody2D>().velocity.y, -10f, -3.4f);
+    }
 }
