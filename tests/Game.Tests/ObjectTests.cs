@@ -239,7 +239,7 @@ public class ObjectTests
     }
 
     [Fact]
-    public void J30_special_objects_leave_bullets_drones_and_webs_behind_and_paws_swat_objects_down()
+    public void J30_creator_and_booster_objects_leave_their_bullets_drones_and_boosts_behind()
     {
         using var p = Calm();
         var creator = Place("BulletCreator", new Vector3(4, 25));
@@ -253,7 +253,12 @@ public class ObjectTests
         Assert.Contains(bullets, b => b.name == "FreezeExplosion");
         Assert.Contains(bullets, b => b.name == "RangedDrone");
         Assert.True(Object.FindObjectOfType<MagazineDisplay>().magazineBoostFX.activeSelf);
+    }
 
+    [Fact]
+    public void J30_a_spider_spins_webs_that_hold_objects_and_a_paw_swats_objects_down()
+    {
+        using var p = Calm();
         var spider = Place("Spider", new Vector3(9, 24));
         for (int i = 0; i < 100 && !Objects.Any(o => o.name == "SpiderWeb"); i++) p.Do("wait 0.1");
         var web = Objects.First(o => o.name == "SpiderWeb");
