@@ -19,7 +19,6 @@ namespace BestHTTP
     {
         public int StatusCode { get; internal set; }
         public byte[] Data { get; internal set; }
-        public string DataAsText => Data == null ? null : System.Text.Encoding.UTF8.GetString(Data);
         public void Dispose() { }
     }
 

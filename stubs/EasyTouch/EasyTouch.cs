@@ -52,7 +52,5 @@ namespace HedgehogTeam.EasyTouch
             On_TouchUp?.Invoke(current);
             current = null;
         }
-        public static bool Touching => current != null;
-        public static Vector2 TouchPosition => current?.position ?? Vector2.zero;
     }
 }

@@ -27,7 +27,6 @@ public class EventDelegate
         if (list == null) return;
         foreach (var d in list.ToList()) d.Execute();
     }
-    public static void Add(List<EventDelegate> list, EventDelegate d) => list.Add(d);
 }
 
 public abstract class UIRect : MonoBehaviour
@@ -111,7 +110,6 @@ public class UIDrawCall : MonoBehaviour
 public class UIPanel : UIRect
 {
     public UIDrawCall.Clipping clipping = UIDrawCall.Clipping.None;
-    public int depth;
 }
 
 public class UIScrollView : MonoBehaviour
@@ -149,8 +147,6 @@ public abstract class UITweener : MonoBehaviour
     [NonSerialized] float factor;
     [NonSerialized] float startDelay;
     [NonSerialized] bool forward = true;
-    public float tweenFactor { get => factor; set { factor = Mathf.Clamp01(value); Sample(factor, false); } }
-    public bool isForward => forward;
 
     protected abstract void OnUpdate(float factor, bool isFinished);
 
@@ -160,7 +156,6 @@ public abstract class UITweener : MonoBehaviour
         startDelay = delay;
         enabled = true;
     }
-    public void PlayForward() => Play(true);
     public void PlayReverse() => Play(false);
     public void ResetToBeginning() { factor = forward ? 0 : 1; Sample(factor, false); }
     public void Sample(float f, bool isFinished) => OnUpdate(Mathf.Clamp01(f), isFinished);
@@ -191,12 +186,6 @@ public class TweenAlpha : UITweener
         var w = GetComponent<UIWidget>();
         if (w != null) w.alpha = value;
     }
-}
-
-public class TweenPosition : UITweener
-{
-    public Vector3 from, to;
-    protected override void OnUpdate(float f, bool fin) => transform.localPosition = Vector3.Lerp(from, to, f);
 }
 
 public class TweenScale : UITweener
@@ -262,7 +251,6 @@ public static class NGUITools
         foreach (Transform c in t) Object.Destroy(c.gameObject);
     }
 
-    public static void SetActive(GameObject go, bool state) => go.SetActive(state);
 }
 
 public static class NGUIMath

@@ -59,7 +59,6 @@ namespace SmartLocalization
         }
 
         public List<string> GetAllKeys() => texts.Keys.ToList();
-        public string GetTextValue(string key) => texts.TryGetValue(key, out string v) ? v : null;
 
         /// <summary>A font entry names a font; fonts are not rendered here, so it is a placeholder.</summary>
         public Font GetFont(string key) => texts.ContainsKey(key) ? new Font { name = texts[key] } : null;

@@ -80,7 +80,6 @@ namespace UnityEngine
         public bool activeSelf => activeFlag;
         public bool activeInHierarchy => activeFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public bool active { get => activeFlag; set => SetActive(value); }
-        public bool isStatic;
 
         public void SetActive(bool value)
         {
@@ -178,7 +177,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
         public void SendMessage(string m, object v) => owner.SendMessage(m, v);
-        public bool CompareTag(string t) => owner.tag == t;
     }
 
     public class Behaviour : Component
@@ -210,14 +208,6 @@ namespace UnityEngine
         public void StopCoroutine(string method) => Engine.StopCoroutines(this, method);
         public void StopCoroutine(Coroutine c) { if (c != null) c.stopped = true; }
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, routine);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, (string)null);
-        public void Invoke(string method, float time) => StartCoroutine(InvokeLater(method, time));
-        IEnumerator InvokeLater(string method, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Messages.Invoke(this, method, Array.Empty<object>());
-        }
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Transform : Component, IEnumerable
@@ -233,8 +223,6 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int i) => children[i];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-        public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
-        public void SetAsLastSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Add(this); } }
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -280,7 +268,6 @@ namespace UnityEngine
         }
         public void Rotate(Vector3 euler) => localRotation = localRotation * Quaternion.Euler(euler);
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void Translate(Vector3 v) => localPosition += v;
 
         public Transform Find(string path)
         {
@@ -292,7 +279,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) => Find(path);
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

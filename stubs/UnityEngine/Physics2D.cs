@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7
     }
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
     public sealed class Rigidbody2D : Component
     {
@@ -21,17 +20,13 @@ namespace UnityEngine
         public float angularVelocity;
         public float gravityScale = 1f;
         public float drag;
-        public float angularDrag = 0.05f;
         public float mass = 1f;
         public bool isKinematic;
         public bool simulated = true;
         public RigidbodyConstraints2D constraints;
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        public float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0, 0, value); }
         /// <summary>A body sleeps once it has been still for half a second; new bodies are awake.</summary>
         public bool IsSleeping() => !isKinematic && stillTime >= 0.5f;
-        public void AddForce(Vector2 force) => velocity += force / mass * Time.fixedDeltaTime;
-        public void MovePosition(Vector2 p) => position = p;
     }
 
     public class PhysicsMaterial2D : Object { public float bounciness, friction; }
@@ -47,7 +42,7 @@ namespace UnityEngine
 
     public sealed class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         public override Bounds bounds
         {
             get
@@ -80,7 +75,6 @@ namespace UnityEngine
         public Collider2D otherCollider { get; internal set; }
         public Rigidbody2D rigidbody => collider?.attachedRigidbody;
         public GameObject gameObject => collider?.gameObject;
-        public Transform transform => collider?.transform;
         public ContactPoint2D[] contacts { get; internal set; } = Array.Empty<ContactPoint2D>();
         public Vector2 relativeVelocity { get; internal set; }
     }
@@ -91,7 +85,6 @@ namespace UnityEngine
         public float distance { get; internal set; }
         public Collider2D collider { get; internal set; }
         public Rigidbody2D rigidbody => collider?.attachedRigidbody;
-        public Transform transform => collider?.transform;
         public static implicit operator bool(RaycastHit2D h) => h.collider != null;
     }
 }
@@ -110,7 +103,6 @@ namespace UnityEngine
             if (ignore) { ignoredLayers.Add((a, b)); ignoredLayers.Add((b, a)); }
             else { ignoredLayers.Remove((a, b)); ignoredLayers.Remove((b, a)); }
         }
-        public static bool GetIgnoreLayerCollision(int a, int b) => ignoredLayers.Contains((a, b));
 
         /// <summary>One fixed step: moves the bodies, separates solid contacts, then sends the
         /// trigger and collision messages to both objects.</summary>
@@ -264,7 +256,6 @@ namespace UnityEngine
             }
             return best;
         }
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, ~0);
 
         static float RayCircle(Vector2 o, Vector2 d, Vector2 c, float r)
         {

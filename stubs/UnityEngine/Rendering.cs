@@ -12,7 +12,7 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public bool orthographic = true;
         public RenderTexture targetTexture { get; set; }
-        public static Camera main => allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? allCameras.FirstOrDefault();
+        public static Camera main => allCameras.FirstOrDefault(c => c.tag == "MainCamera") ?? allCameras.FirstOrDefault();
         public static Camera[] allCameras =>
             Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled).ToArray();
         float unitsPerPixel => orthographicSize * 2f / Screen.height;
@@ -48,7 +48,6 @@ namespace UnityEngine
         public void Play(string state) => current = state;
         public void Play(string state, int layer, float time) => current = state;
         public void Play(int hash) => current = hash.ToString();
-        public void SetTrigger(string name) => current = name;
     }
 
     public sealed class Animation : Behaviour, IEnumerable
@@ -87,14 +86,12 @@ namespace UnityEngine
         public bool enabled = true;
     }
     public sealed class TrailRenderer : Renderer { public float time; }
-    public class SpriteRenderer : Renderer { public Color color = Color.white; }
 
     public class Texture : Object { public int width, height; }
     public enum TextureFormat { RGB24, ARGB32, RGBA32 }
     public sealed class Texture2D : Texture
     {
         public Texture2D(int w, int h, TextureFormat format, bool mipmap) { width = w; height = h; }
-        public Texture2D(int w, int h) { width = w; height = h; }
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
     }

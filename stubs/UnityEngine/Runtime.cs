@@ -71,7 +71,6 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage =>
             Enum.TryParse(Environment.GetEnvironmentVariable("GAME_LANGUAGE"), out SystemLanguage l) ? l : SystemLanguage.English;
         public static int targetFrameRate { get; set; }
-        public static bool isEditor => false;
         public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
         public static void Quit() { Debug.Log("Application.Quit"); Engine.QuitRequested = true; }
     }
@@ -110,8 +109,6 @@ namespace UnityEngine
             var d = Read(); d[key] = value.ToString();
             File.WriteAllLines(file, d.Select(p => p.Key + "\t" + p.Value));
         }
-        public static bool HasKey(string key) => Read().ContainsKey(key);
-        public static void Save() { }
     }
 
     public class TextAsset : Object
@@ -195,7 +192,6 @@ namespace UnityEngine
         public byte[] bytes { get; }
         public string error { get; }
         public bool isDone => true;
-        public string text => bytes == null ? null : System.Text.Encoding.UTF8.GetString(bytes);
         public WWW(string url)
         {
             string path = url.StartsWith("file://") ? url.Substring(7) : url;
@@ -214,6 +210,4 @@ namespace UnityEngine
     public class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
     public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } }
-    public sealed class ExecuteInEditMode : Attribute { }
-    public sealed class DisallowMultipleComponent : Attribute { }
 }
