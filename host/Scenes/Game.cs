@@ -54,10 +54,10 @@ namespace Host
                 return g;
             });
             Resources.Register("Prefabs/Turrets/StarterCannon", () => Turret<Turret, BasicWeapon>("Turret_StarterCannon", "Prefabs/Bullets/Plain", w => w.delayBetweenFire = 0.2f));
-            Resources.Register("Prefabs/Objects/Ball", () => Hostile<HostileObject>("Ball", 30, 1f));
+            Resources.Register("Prefabs/Objects/Ball", () => Hostile<HostileObject>("Ball", 30, 1f, h => h.categoryID = 2));
             Resources.Register("Prefabs/Objects/CoinBonus", () => Hostile<CoinBonusHostileObject>("CoinBonus", 10, 0.8f, h => h.rewardCoins = 5));
-            Resources.Register("Prefabs/Objects/Meteorite", () => Hostile<HostileObject>("Meteorite", 60, 1.2f));
-            Resources.Register("Prefabs/Objects/TutorialTarget", () => Hostile<TutorialHostileObject>("TutorialTarget", 20, 1f, h => h.rewardCoins = 0));
+            Resources.Register("Prefabs/Objects/Meteorite", () => Hostile<HostileObject>("Meteorite", 60, 1.2f, h => h.typeID = 2));
+            Resources.Register("Prefabs/Objects/TutorialTarget", () => Hostile<TutorialHostileObject>("TutorialTarget", 1000, 1f, h => h.rewardCoins = 0));
             Resources.Register("Prefabs/UI/HealthGauge", HealthGauge);
             Resources.Register("Prefabs/UI/DamageText", () => { var t = Add<FlyingDamageText>("DamageText"); t.textField = Label("Label_Damage", t.gameObject); return t.gameObject; });
             Resources.Register("Prefabs/UI/ChallengeComplete", () => Notifier("ChallengeComplete", "Quest complete!"));
@@ -329,6 +329,7 @@ namespace Host
             Label("Label_Countdown", gc.unpauseCountdown.gameObject, "3... 2... 1...");
             Tweened(gc.unpauseCountdown.gameObject).GetComponent<TweenScale>().duration = 3f;
             gc.unpauseCountdown.onFinished.Add(new EventDelegate(gc, "resumeGame"));
+            gc.unpauseCountdown.resetOnPlay = true;
             gc.unpauseCountdown.gameObject.SetActive(false);
 
             gc.tutorialCutIn = Tutorial(gc, magazine);

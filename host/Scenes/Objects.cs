@@ -30,7 +30,7 @@ namespace Host
         static void RegisterObjects()
         {
             Resources.Register("Prefabs/FX/Warning", () => Add<UISprite>("FX_Warning", null, s => s.spriteName = "warning").gameObject);
-            HostilePrefab<HostileObject>("Small", 10, 0.6f, h => h.rewardCoins = 1);
+            HostilePrefab<HostileObject>("Small", 10, 0.6f, h => { h.rewardCoins = 1; h.categoryID = 1; });
             HostilePrefab<SplittingHostileObject>("Splitter", 30, 1.1f, h => { h.innerObject = LoadObject("Small"); h.splitDirections = Spread; });
             HostilePrefab<SplittingSuddenDropHostileObject>("SplitDropper", 20, 1f, h =>
             {
@@ -40,7 +40,7 @@ namespace Host
             HostilePrefab<MultiSplittingHostileObject>("MultiSplitter", 40, 1.2f, h => h.innerObjects = new[] { LoadObject("Small"), LoadObject("Small"), LoadObject("Ball") });
             HostilePrefab<SpawningHostileObject>("Spawner", 40, 1.2f, h => { h.innerObject = LoadObject("Small"); h.splitDirections = Spread; h.maxSpawns = 3; });
             HostilePrefab<MultiSpawningHostileObject>("MultiSpawner", 40, 1.2f, h => h.innerObjects = new[] { LoadObject("Small"), LoadObject("Ball") });
-            HostilePrefab<WeightingHostileObject>("Weight", 30, 1f, h => { h.damageToGravityRatio = 0.01f; h.fixedGravityBonus = 0.05f; });
+            HostilePrefab<WeightingHostileObject>("Weight", 30, 1f, h => { h.damageToGravityRatio = 0.01f; h.fixedGravityBonus = 0.05f; h.categoryID = 3; });
             HostilePrefab<SuddenDropHostileObject>("Dropper", 20, 1f, h =>
             {
                 h.warningFX = StatusFX("Warning"); h.forceUpdateWhileSleeping = true;
@@ -76,6 +76,7 @@ namespace Host
                 h.randomDeathActions = new HostileObjectOnDeathAction[] { Action<CoinBoostAction>(h), Action<ScoreBoostAction>(h), Action<MagazineBoostAction>(h) };
                 h.randomDeathActionsNoShield = new HostileObjectOnDeathAction[] { shield };
                 h.rewardCoins = 10;
+                h.typeID = 1;
             });
             HostilePrefab<BulletCreatorHostileObject>("BulletCreator", 20, 1f, h => h.bulletToCreate = LoadBullet<Bullet>("FreezeExplosion"));
             HostilePrefab<CoinBoosterHostileObject>("CoinBooster", 15, 1f);

@@ -31,7 +31,7 @@ namespace Game
 			if(Input.GetKeyDown(KeyCode.Escape))
 			{
 				if(GameControl.isPlayingGame() && !ELNOVO.Global.GLOBAL.bPopupShow)
-					Prj.Manager.PopupMgr.Inst.ShowPopup(ELNOVO.Global.DEFINE.POPUP.POPUP_PAUSE, false);
+					Prj.Manager.PopupMgr.Inst?.ShowPopup(ELNOVO.Global.DEFINE.POPUP.POPUP_PAUSE, false);
 			}
 		}
 

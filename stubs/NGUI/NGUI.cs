@@ -199,7 +199,7 @@ public class UIPlayTween : MonoBehaviour
 {
     public GameObject tweenTarget;
     public int tweenGroup;
-    public bool includeChildren;
+    public bool includeChildren, resetOnPlay;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
     [NonSerialized] List<UITweener> playing = new List<UITweener>();
 
@@ -209,7 +209,7 @@ public class UIPlayTween : MonoBehaviour
         if (!go.activeSelf) go.SetActive(true);
         var tweens = includeChildren ? go.GetComponentsInChildren<UITweener>(true) : go.GetComponents<UITweener>();
         playing = tweens.Where(t => t.tweenGroup == tweenGroup).ToList();
-        foreach (var t in playing) t.Play(forward);
+        foreach (var t in playing) { t.Play(forward); if (resetOnPlay) t.ResetToBeginning(); }
         if (playing.Count == 0) EventDelegate.Execute(onFinished);
     }
 

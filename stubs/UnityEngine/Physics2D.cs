@@ -216,10 +216,11 @@ namespace UnityEngine
                 if (m > 1e-5f) { n = d / m; depth = r - m; }
                 else
                 {
-                    Vector2 toC = (Vector2)box.center - center;
-                    n = Math.Abs(toC.x) / Math.Max(box.extents.x, 1e-5f) > Math.Abs(toC.y) / Math.Max(box.extents.y, 1e-5f)
-                        ? new Vector2(Math.Sign(toC.x), 0) : new Vector2(0, toC.y >= 0 ? 1 : -1);
-                    depth = r;
+                    // Centre inside the box: out through the nearest face.
+                    float l = center.x - box.min.x, rt = box.max.x - center.x, b = center.y - box.min.y, t = box.max.y - center.y;
+                    depth = Math.Min(Math.Min(l, rt), Math.Min(b, t));
+                    n = depth == l ? new Vector2(1, 0) : depth == rt ? new Vector2(-1, 0) : depth == b ? Vector2.up : new Vector2(0, -1);
+                    depth += r;
                 }
                 point = closest;
                 if (flip) n = -n;

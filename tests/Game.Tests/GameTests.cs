@@ -31,6 +31,34 @@ public class GameTests
     }
 
     [Fact]
+    public void J39_a_target_shot_while_it_falls_is_frozen_later_and_the_tutorial_goes_on()
+    {
+        using var p = new Player().Start();
+        p.Do("click Btn_Next", "click Btn_Next", "wait 2", "touch 160 400", "release", "touch 560 400", "release", "wait 1.5", "touch 360 400", "wait 1", "release");
+        Assert.Single(Object.FindObjectsOfType<Game.Objects.Tutorial.TutorialHostileObject>());
+        for (int i = 0; i < 80 && !p.Logged("F_TUTORIAL_FINISH"); i++)
+        {
+            string screen = p.Do("wait 0.5", "show");
+            if (screen.Contains("Label_Freeze")) p.Do("touch 360 400", "wait 0.3", "release");
+            if (screen.Contains("Btn_CloseTutorial")) p.Do("click Btn_CloseTutorial");
+        }
+        Assert.True(p.Logged("F_TUTORIAL_FINISH"));
+    }
+
+    [Fact]
+    public void J29_J32_the_drone_of_a_wave_change_flies_in_over_the_field_and_counts_as_a_drone_kill()
+    {
+        using var p = new Player().StartRound(gc => gc.groundControl.maxHealth = 100000);
+        for (int i = 0; i < 40 && LevelControl.getCurrentWave() < 1; i++) p.Do("wait 0.5");
+        p.Do("wait 1");
+        var drone = HostileObjectCreator.Inst.objectParent.GetComponentsInChildren<BonusDroneHostileObject>().Single();
+        Assert.InRange(drone.transform.position.y, 20f, 28f);
+        Assert.True(drone.transform.position.x > 0);
+        drone.onHitBy(Object.Instantiate((GameObject)Resources.Load("Prefabs/Bullets/Plain")).GetComponent<Bullet>(), drone.GetComponent<Rigidbody2D>(), Vector2.zero, 1000f);
+        Assert.Equal(1, GameResult.lastGame.objectKillData.droneKills);
+    }
+
+    [Fact]
     public void J27_a_round_shows_the_three_quests_then_the_cut_in_then_starts_with_the_chosen_turret()
     {
         using var p = new Player();
@@ -156,6 +184,11 @@ public class GameTests
         p.Do("wait 2.5");
         Assert.Equal(1f, Time.timeScale);
         Assert.True(GameControl.isPlayingGame());
+        p.Do("back", "click Btn_Resume", "wait 1");
+        Assert.Contains("Label_Countdown", p.Do("show"));
+        Assert.Equal(0f, Time.timeScale);
+        p.Do("wait 2.5");
+        Assert.Equal(1f, Time.timeScale);
         p.Do("back", "click Btn_Home", "wait 1");
         Assert.Equal("LobbyScene", p.Scene);
     }

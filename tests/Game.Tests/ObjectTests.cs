@@ -172,6 +172,9 @@ public class ObjectTests
         Assert.Contains(Objects, o => o.name == "Meteorite");
         day.onUpdate(10f);
         Assert.Equal(0.5f, night.alpha, 3);
+        p.Do("wait 0.3");
+        Hit(Objects.First(o => o.name == "Meteorite"), 1000);
+        Assert.Equal(1, GameResult.lastGame.objectKillData.meteorKills);
     }
 
     [Fact]

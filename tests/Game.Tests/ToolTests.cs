@@ -21,6 +21,8 @@ public class ToolTests
         Assert.IsType<BasicWeapon>(TurretManager.Inst.turrets[0].GetComponentInChildren<Weapon>());
         p.Do("wait 1.6");
         Assert.Contains(TurretManager.Inst.objectParent.GetComponentsInChildren<Bullet>(), b => b.name == "TrampolineShield");
+        p.Do("back");
+        Assert.False(p.Logged("NullReferenceException"));
     }
 
     static Game.Demo.GameControl Demo => Object.FindObjectOfType<Game.Demo.GameControl>();
