@@ -60,10 +60,15 @@ namespace Host
             // Weapon panel: the slot grid and the selected weapon.
             var ws = m.gWeaponSelect = Tweened(Obj("WeaponSelect", lobby));
             var scroll = Obj("ScrollView", ws);
-            scroll.AddComponent<UIScrollView>();
-            scroll.AddComponent<UIPanel>();
+            // A vertical scroll view in a clipping panel, the slots in rows of four 162 apart.
+            var view = scroll.AddComponent<UIScrollView>();
+            view.canMoveHorizontally = false;
+            view.canMoveVertically = true;
+            scroll.AddComponent<UIPanel>().clipping = UIDrawCall.Clipping.SoftClip;
             var grid = m.gWeaponGrid = Obj("Grid", scroll);
-            grid.AddComponent<UIGrid>().cellWidth = 162;
+            var layout = grid.AddComponent<UIGrid>();
+            layout.cellWidth = layout.cellHeight = 162;
+            layout.maxPerLine = 4;
             m.gWeaponPrefab = WeaponSlotTemplate(ws);
             m.sprWeapon = Add<UISprite>("Sprite_Weapon", ws);
             m.lbWeaponName = Label("Label_WeaponName", ws);

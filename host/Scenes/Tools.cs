@@ -62,9 +62,11 @@ namespace Host
             gc.wireObject.GetComponent<BoxCollider2D>().size = new Vector2(0.2f, 1.5f);
             gc.wireObject.GetComponent<Collider2D>().isTrigger = true;
             gc.wireObject.gameObject.layer = LayerDemoWire;
+            // The spikes rise above the parked wire (top at y -10), on the walls' layer, which the wire passes through.
             var spikes = Obj("BottomSpikes");
-            spikes.transform.position = new Vector3(0, -13);
-            spikes.AddComponent<BoxCollider2D>().size = new Vector2(40, 2);
+            spikes.layer = LayerDemoWall;
+            spikes.transform.position = new Vector3(0, -12);
+            spikes.AddComponent<BoxCollider2D>().size = new Vector2(40, 4);
             gc.bottomSpikes = spikes.GetComponent<Collider2D>();
             foreach (int side in new[] { -1, 1 })
             {
@@ -92,7 +94,11 @@ namespace Host
             Button("Btn_Turret_Joker", ui, tester, "setTurret", Make("Joker"));
             for (int i = 0; i < groups.Length; i++) Button("Btn_Group_" + i, ui, tester, "setTurrets", groups[i]);
             for (int i = 0; i < 3; i++) Button("Btn_Index_" + i, ui, tester, "setTurretGroupIndex", i);
-            var slider = Add<TurretTesterSliderScript>("Slider", ui, s => s.targetTransform = gc.screenShakerTarget);
+            // The slider pans by pixels: the stage goes under a view whose local position counts pixels.
+            var view = Obj("View", PixelSpace("Screen", null));
+            view.transform.localScale = Vector3.one * PixelsPerUnit;
+            gc.screenShakerTarget.SetParent(view.transform);
+            var slider = Add<TurretTesterSliderScript>("Slider", ui, s => s.targetTransform = view.transform);
             Add<UISlider>("UISlider", slider.gameObject);
             foreach (var v in new[] { 0f, 0.5f, 1f }) Button("Btn_Pan_" + (int)(v * 100), ui, slider, "onSliderChanged", v);
         }

@@ -85,9 +85,10 @@ public class UIGrid : UIWidgetContainer
 {
     public float cellWidth = 200f, cellHeight = 200f;
     public bool horizontal = true;
+    public int maxPerLine;
     public bool repositionNow;
     public bool hideInactive = true;
-    /// <summary>Lays the (active) children out in one row or column, in order.</summary>
+    /// <summary>Lays the (active) children out in order, in lines of maxPerLine (0: one line).</summary>
     public void Reposition()
     {
         repositionNow = false;
@@ -95,7 +96,8 @@ public class UIGrid : UIWidgetContainer
         foreach (Transform t in transform)
         {
             if (hideInactive && !t.gameObject.activeSelf) continue;
-            t.localPosition = horizontal ? new Vector3(cellWidth * i, 0, 0) : new Vector3(0, -cellHeight * i, 0);
+            int along = maxPerLine > 0 ? i % maxPerLine : i, line = maxPerLine > 0 ? i / maxPerLine : 0;
+            t.localPosition = horizontal ? new Vector3(cellWidth * along, -cellHeight * line, 0) : new Vector3(cellWidth * line, -cellHeight * along, 0);
             i++;
         }
     }

@@ -234,10 +234,11 @@ namespace UnityEngine
         /// <summary>One frame of 0.02 s of real time; game time advances by that times Time.timeScale.</summary>
         public static void Step()
         {
-            if (pendingLoad != null)
+            // A requested load spends a frame at 0.9 progress before it completes.
+            if (pendingLoad != null && pendingLoad.progress < 0.9f) pendingLoad.progress = 0.9f;
+            else if (pendingLoad != null)
             {
                 var op = pendingLoad; pendingLoad = null;
-                op.progress = 0.9f;
                 LoadScene(pendingScene);
                 op.progress = 1f; op.isDone = true;
             }

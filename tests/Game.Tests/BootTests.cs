@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using ELNOVO.Global;
@@ -28,6 +29,19 @@ public class BootTests
         Assert.Equal(JsonParser.gameInfo.wave_config.Count, JsonParser.ArrWaveConfig.Count);
         Assert.Equal(JsonParser.gameInfo.weapon_list.Count, DEFINE.MAX_WEAPON);
         Assert.Equal("IntroScene", p.Scene);
+    }
+
+    [Fact]
+    public void J1_a_Korean_device_loads_its_own_shipped_data_and_goes_on_to_the_intro()
+    {
+        Environment.SetEnvironmentVariable("GAME_LANGUAGE", "Korean");
+        try
+        {
+            using var p = new Player().Start();
+            Assert.True(p.Logged("gameinfo_k.dat"));
+            Assert.Equal("IntroScene", p.Scene);
+        }
+        finally { Environment.SetEnvironmentVariable("GAME_LANGUAGE", null); }
     }
 
     [Fact]
@@ -125,10 +139,9 @@ public class BootTests
         p.Start();
         GLOBAL.bTouch = false;
         SceneMgr.Inst.ChangeScene(DEFINE.SCENE.LOBBY);
-        Assert.True(EffMgr.Inst.gLoading.activeSelf);
-        p.Do("wait 0.1");
+        Assert.Contains("label Label_Loading: 加载中...100%", p.Do("wait 0.02", "show"));
+        p.Do("wait 0.5");
         Assert.False(EffMgr.Inst.gLoading.activeSelf);
-        Assert.StartsWith("加载中...", EffMgr.Inst.lbLoading.text);
         Assert.Equal("LobbyScene", p.Scene);
         Assert.Equal(DEFINE.SCENE.MAIN, GLOBAL.PreviousSceneIdx);
         Assert.True(GLOBAL.bTouch);
@@ -205,10 +218,13 @@ public class ShippedDataTests
     {
         string dir = Path.Combine(System.AppContext.BaseDirectory, "StreamingAssets");
         var json = JsonFx.Json.JsonReader.Deserialize<Prj.Data.GAMEINFO_DATA>(File.ReadAllText(Path.Combine(dir, "gameinfo.json")));
-        using var file = File.OpenRead(Path.Combine(dir, "gameinfo.dat"));
+        foreach (var name in new[] { "gameinfo.dat", "gameinfo_k.dat" })
+        {
+            using var file = File.OpenRead(Path.Combine(dir, name));
 #pragma warning disable SYSLIB0011
-        var dat = (Prj.Data.GAMEINFO_DATA)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(file);
+            var dat = (Prj.Data.GAMEINFO_DATA)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(file);
 #pragma warning restore SYSLIB0011
-        Assert.Equal(JsonFx.Json.JsonWriter.Serialize(json), JsonFx.Json.JsonWriter.Serialize(dat));
+            Assert.Equal(JsonFx.Json.JsonWriter.Serialize(json), JsonFx.Json.JsonWriter.Serialize(dat));
+        }
     }
 }

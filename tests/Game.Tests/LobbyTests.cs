@@ -24,6 +24,10 @@ public class LobbyTests
         Assert.Contains("label Label_WeaponName: " + SlotWeapon(4), screen);
         Assert.Contains("label Label_Price: ", screen);
         Assert.DoesNotContain("button Btn_Play", screen);
+        var list = Lobby.gWeaponGrid.transform.parent;
+        Assert.Equal(0f, list.localPosition.y);
+        p.Do("click WeaponSlot(Clone) 10");
+        Assert.Equal(324f, list.localPosition.y, 2);
         screen = p.Do("click WeaponSlot(Clone) 1", "show");
         Assert.Contains("button Btn_Play", screen);
         Assert.DoesNotContain("label Label_Price", screen);
@@ -55,6 +59,9 @@ public class LobbyTests
         GLOBAL.iCoin = weapon.price_in_coins + 10;
         Assert.Contains("button Btn_Play", p.Do("click Btn_BuyCoin", "show"));
         Assert.Equal(10, GLOBAL.iCoin);
+        GLOBAL.bTuto = true;
+        p.Do("click Btn_Play", "wait 1", "click GameStartSlide", "wait 1.5", "back", "click Btn_Home", "wait 1");
+        Assert.True(p.Logged("Finished_Play {WeaponID=" + weapon.id + ","));
         p.Start();
         Assert.True(GLOBAL.bWeaponoPurchasedList[weapon.id]);
     }

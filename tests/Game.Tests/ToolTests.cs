@@ -57,9 +57,11 @@ public class ToolTests
     public void The_demo_multiplier_grows_as_lives_are_lost_and_a_missed_wire_comes_back()
     {
         using var p = new Player().Start("BounceDemo", 0.1f);
+        Demo.ballObject.GetComponent<Game.RigidbodySetup>().initialVelocity = Vector3.zero;
         p.Do("click Btn_Start", "wait 0.1");
         for (int i = 0; i < 150 && Demo.livesText.text != "*"; i++) p.Do("wait 0.1");
         Assert.Equal("*", Demo.livesText.text);
+        Assert.Equal("0", Demo.scoreText.text);
         p.Do("touch 0 640", "release", "wait 1");
         Assert.Equal(-11f, Demo.wireObject.transform.localPosition.y, 1);
         Assert.Equal(0f, Demo.wireObject.velocity.y);
@@ -80,7 +82,10 @@ public class ToolTests
         Assert.Same(groups[1].turrets[2], TurretManager.Inst.turrets[0]);
         p.Do("click Btn_Turret_Joker");
         Assert.IsType<JokerShotWeapon>(TurretManager.Inst.turrets[0].GetComponentInChildren<Weapon>());
+        var stage = Object.FindObjectOfType<GameControl>().screenShakerTarget;
         p.Do("click Btn_Pan_50");
-        Assert.Equal(-600f, Object.FindObjectOfType<GameControl>().screenShakerTarget.localPosition.x);
+        Assert.Equal(-600f / Scenes.PixelsPerUnit, stage.position.x, 3);
+        p.Do("click Btn_Pan_100");
+        Assert.Equal(-1200f / Scenes.PixelsPerUnit, stage.position.x, 3);
     }
 }

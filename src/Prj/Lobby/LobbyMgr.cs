@@ -161,9 +161,8 @@ namespace Prj.Lobby
                 {
                     Dictionary<string, object> datas = new Dictionary<string, object>();
                     
-                    // iWeaponIdx is a 1-based slot key into the sorted list ("1".."MAX_WEAPON"). A
-                    // value of 0 or one above MAX_WEAPON throws KeyNotFoundException here.
-                    datas["WeaponID"] = weaponSort_list[GLOBAL.iWeaponIdx.ToString()].id;
+                    // The weapon the round was played with (the list above is already re-sorted).
+                    datas["WeaponID"] = SendInfoMgr.Inst.iSelectWeaponId;
                     datas["Score"] = GameResult.lastGame.score;
                     datas["Wave"] = GameResult.lastGame.clearedWaves;
                     datas["RewardCoin"] = GameResult.lastGame.rewardCoins;
