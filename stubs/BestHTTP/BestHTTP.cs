@@ -2,7 +2,6 @@
 // System.Net.Http.HttpClient. The request runs when its State is first read after Send, so that the
 // Timeout set after Send counts, and the frame loop never races the network.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -11,18 +10,16 @@ using System.Threading.Tasks;
 
 namespace BestHTTP
 {
-    public enum HTTPMethods { Get, Head, Post, Put, Delete, Patch }
+    public enum HTTPMethods { Get }
 
     public enum HTTPRequestStates { Initial, Queued, Processing, Finished, Error, Aborted, ConnectionTimedOut, TimedOut }
 
-    public class HTTPResponse : IDisposable
+    public class HTTPResponse
     {
-        public int StatusCode { get; internal set; }
         public byte[] Data { get; internal set; }
-        public void Dispose() { }
     }
 
-    public sealed class HTTPRequest : IEnumerator, IEnumerator<HTTPRequest>
+    public sealed class HTTPRequest
     {
         readonly Uri uri;
         readonly HTTPMethods method;
@@ -32,7 +29,6 @@ namespace BestHTTP
         public HTTPRequest(Uri uri, HTTPMethods method) { this.uri = uri; this.method = method; }
         public TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(60);
         public HTTPResponse Response { get; private set; }
-        public Exception Exception { get; private set; }
 
         public void AddField(string name, string value) => fields.Add(new KeyValuePair<string, string>(name, value));
 
@@ -59,24 +55,18 @@ namespace BestHTTP
                 using var resp = client.Send(new HttpRequestMessage(new HttpMethod(method.ToString().ToUpperInvariant()), target.Uri));
                 using var ms = new MemoryStream();
                 resp.Content.ReadAsStream().CopyTo(ms);
-                Response = new HTTPResponse { StatusCode = (int)resp.StatusCode, Data = ms.ToArray() };
+                Response = new HTTPResponse { Data = ms.ToArray() };
                 state = HTTPRequestStates.Finished;
             }
-            catch (TaskCanceledException e) { Exception = e; state = HTTPRequestStates.TimedOut; }
-            catch (Exception e) { Exception = e; state = HTTPRequestStates.Error; }
+            catch (TaskCanceledException) { state = HTTPRequestStates.TimedOut; }
+            catch (Exception) { state = HTTPRequestStates.Error; }
         }
-
-        public HTTPRequest Current => this;
-        object IEnumerator.Current => this;
-        public bool MoveNext() => State < HTTPRequestStates.Finished;
-        public void Reset() { }
-        public void Dispose() { }
     }
 }
 
 namespace BestHTTP.Decompression.Zlib
 {
-    public enum CompressionMode { Compress, Decompress }
+    public enum CompressionMode { Decompress }
 
     /// <summary>Hands on to System.IO.Compression.GZipStream.</summary>
     public class GZipStream : Stream
@@ -84,8 +74,7 @@ namespace BestHTTP.Decompression.Zlib
         readonly System.IO.Compression.GZipStream inner;
         public GZipStream(Stream stream, CompressionMode mode)
         {
-            inner = new System.IO.Compression.GZipStream(stream,
-                mode == CompressionMode.Decompress ? System.IO.Compression.CompressionMode.Decompress : System.IO.Compression.CompressionMode.Compress);
+            inner = new System.IO.Compression.GZipStream(stream, System.IO.Compression.CompressionMode.Decompress);
         }
         public override bool CanRead => inner.CanRead;
         public override bool CanSeek => false;

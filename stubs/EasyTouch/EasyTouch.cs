@@ -6,17 +6,11 @@ namespace HedgehogTeam.EasyTouch
 {
     public class BaseFinger
     {
-        public int fingerIndex;
         public Vector2 position;
         public Vector2 startPosition;
-        public Vector2 deltaPosition;
-        public float actionTime;
     }
 
-    public class Gesture : BaseFinger, System.ICloneable
-    {
-        public object Clone() => MemberwiseClone();
-    }
+    public class Gesture : BaseFinger { }
 
     public class EasyTouch : MonoBehaviour
     {
@@ -41,9 +35,7 @@ namespace HedgehogTeam.EasyTouch
         public static void RaiseTouchDown(Vector2 p)
         {
             if (current == null) { RaiseTouchStart(p); return; }
-            current.deltaPosition = p - current.position;
             current.position = p;
-            current.actionTime += Time.deltaTime;
             On_TouchDown?.Invoke(current);
         }
         public static void RaiseTouchUp()

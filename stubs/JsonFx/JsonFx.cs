@@ -1,5 +1,4 @@
 // Stand-in for the JsonFx JSON library (JsonFx.Json): hands on to Newtonsoft.Json.
-using System;
 using Newtonsoft.Json;
 
 namespace JsonFx.Json
@@ -9,9 +8,8 @@ namespace JsonFx.Json
         public static T Deserialize<T>(string value) => JsonConvert.DeserializeObject<T>(value);
     }
 
-    public class JsonWriter : IDisposable
+    public class JsonWriter
     {
         public static string Serialize(object value) => JsonConvert.SerializeObject(value);
-        public void Dispose() { }
     }
 }

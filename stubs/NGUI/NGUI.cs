@@ -106,7 +106,7 @@ public class UIGrid : UIWidgetContainer
 
 public class UIDrawCall : MonoBehaviour
 {
-    public enum Clipping { None, TextureMask, SoftClip, ConstrainButDontClip }
+    public enum Clipping { None, SoftClip }
 }
 
 public class UIPanel : UIRect
@@ -122,19 +122,18 @@ public class UIScrollView : MonoBehaviour
 
 public class UICenterOnChild : MonoBehaviour
 {
-    public GameObject centeredObject { get; private set; }
-    public void CenterOn(Transform t) { centeredObject = t.gameObject; }
+    /// <summary>No scene carries one: the slot list centres through its clipping panel.</summary>
+    public void CenterOn(Transform t) { }
 }
 
 public class SpringPanel : MonoBehaviour
 {
     public Vector3 target;
-    public float strength;
     /// <summary>Moves the panel to the target; the spring itself is not animated.</summary>
     public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
     {
         var sp = go.GetComponent<SpringPanel>() ?? go.AddComponent<SpringPanel>();
-        sp.target = pos; sp.strength = strength;
+        sp.target = pos;
         go.transform.localPosition = pos;
         return sp;
     }
@@ -236,13 +235,6 @@ public static class NGUITools
         go.transform.localRotation = Quaternion.identity;
         go.transform.localScale = Vector3.one;
         if (parent != null) go.layer = parent.layer;
-        return go;
-    }
-
-    public static GameObject AddChild(GameObject parent)
-    {
-        var go = new GameObject("GameObject");
-        if (parent != null) { go.transform.SetParent(parent.transform, false); go.layer = parent.layer; }
         return go;
     }
 

@@ -173,11 +173,6 @@ namespace UnityEngine
                 co.stopped = true;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var co in coroutines.Where(c => c.owner == (object)owner && c.stack.Contains(routine))) co.stopped = true;
-        }
-
         /// <summary>Runs the coroutine until it yields something that must be waited for.</summary>
         static void Advance(Coroutine co)
         {

@@ -33,9 +33,7 @@ namespace UnityEngine
             if (!Alive(o)) return;
             if (t <= 0f) Engine.QueueDestroy(o); else Engine.DestroyLater(o, t);
         }
-        public static void DestroyImmediate(Object o) { if (Alive(o)) Engine.DestroyNow(o); }
         public static void DestroyObject(Object o) => Destroy(o);
-        public static void DestroyObject(Object o, float t) => Destroy(o, t);
         public static void DontDestroyOnLoad(Object o)
         {
             GameObject go = o as GameObject ?? (o as Component)?.gameObject;
@@ -79,7 +77,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => activeFlag;
         public bool activeInHierarchy => activeFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool active { get => activeFlag; set => SetActive(value); }
 
         public void SetActive(bool value)
         {
@@ -101,15 +98,11 @@ namespace UnityEngine
         public Component AddComponent(Type t)
         {
             Component c = AddComponentInternal(t);
-            foreach (RequireComponent req in t.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type r in new[] { req.m_Type0, req.m_Type1 })
-                    if (r != null && GetComponent(r) == null) AddComponent(r);
             Engine.Added(c);
             return c;
         }
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-        public Component GetComponent(Type t) => components.FirstOrDefault(c => t.IsInstanceOfType(c) && !c.destroyed);
         public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed);
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
@@ -137,9 +130,8 @@ namespace UnityEngine
             return default;
         }
 
-        public void SendMessage(string method, object value) => SendMessage(method, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string method) => SendMessage(method, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string method, object value, SendMessageOptions options)
+        public void SendMessage(string method) => SendMessage(method, null);
+        public void SendMessage(string method, object value)
         {
             foreach (var mb in GetComponents<MonoBehaviour>())
                 Messages.Send(mb, method, value == null ? Array.Empty<object>() : new[] { value });
@@ -156,10 +148,7 @@ namespace UnityEngine
             }
             return Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public bool CompareTag(string t) => tag == t;
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Component : Object
     {
@@ -169,14 +158,9 @@ namespace UnityEngine
         public override string name { get => owner.name; set => owner.name = value; }
         public string tag { get => owner.tag; set => owner.tag = value; }
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type t) => owner.GetComponent(t);
-        public T[] GetComponents<T>() => owner.GetComponents<T>();
         public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => owner.GetComponentsInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-        public void SendMessage(string m, object v) => owner.SendMessage(m, v);
     }
 
     public class Behaviour : Component
@@ -206,8 +190,6 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine, method);
         }
         public void StopCoroutine(string method) => Engine.StopCoroutines(this, method);
-        public void StopCoroutine(Coroutine c) { if (c != null) c.stopped = true; }
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, routine);
     }
 
     public class Transform : Component, IEnumerable
@@ -221,7 +203,6 @@ namespace UnityEngine
         public Transform parent { get => parentT; set => SetParent(value, true); }
         public Transform root => parentT == null ? this : parentT.root;
         public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public void SetParent(Transform p) => SetParent(p, true);
@@ -254,11 +235,6 @@ namespace UnityEngine
             get => parentT == null ? localPosition : parentT.TransformPoint(localPosition);
             set => localPosition = parentT == null ? value : parentT.InverseTransformPoint(value);
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -281,11 +257,4 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public Type m_Type0, m_Type1;
-        public RequireComponent(Type t) { m_Type0 = t; }
-        public RequireComponent(Type t, Type t2) { m_Type0 = t; m_Type1 = t2; }
-    }
 }

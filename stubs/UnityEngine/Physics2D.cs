@@ -8,7 +8,7 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints2D
     {
-        None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7
+        None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4
     }
 
     public sealed class Rigidbody2D : Component
@@ -20,16 +20,14 @@ namespace UnityEngine
         public float angularVelocity;
         public float gravityScale = 1f;
         public float drag;
-        public float mass = 1f;
         public bool isKinematic;
-        public bool simulated = true;
         public RigidbodyConstraints2D constraints;
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         /// <summary>A body sleeps once it has been still for half a second; new bodies are awake.</summary>
         public bool IsSleeping() => !isKinematic && stillTime >= 0.5f;
     }
 
-    public class PhysicsMaterial2D : Object { public float bounciness, friction; }
+    public class PhysicsMaterial2D : Object { public float bounciness; }
 
     public class Collider2D : Behaviour
     {
@@ -66,23 +64,19 @@ namespace UnityEngine
     public struct ContactPoint2D
     {
         public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
     }
 
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public Rigidbody2D rigidbody => collider?.attachedRigidbody;
         public GameObject gameObject => collider?.gameObject;
         public ContactPoint2D[] contacts { get; internal set; } = Array.Empty<ContactPoint2D>();
-        public Vector2 relativeVelocity { get; internal set; }
     }
 
     public struct RaycastHit2D
     {
         public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
         public Collider2D collider { get; internal set; }
         public Rigidbody2D rigidbody => collider?.attachedRigidbody;
         public static implicit operator bool(RaycastHit2D h) => h.collider != null;
@@ -108,7 +102,7 @@ namespace UnityEngine
         /// trigger and collision messages to both objects.</summary>
         internal static void Step(float dt)
         {
-            var bodies = Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Rigidbody2D>()).Where(b => b.simulated).ToList();
+            var bodies = Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Rigidbody2D>()).ToList();
             foreach (var b in bodies)
             {
                 Vector2 v = b.velocity;
@@ -147,14 +141,13 @@ namespace UnityEngine
                         messages.Add(() => { Send(a, msg, c); Send(c, msg, a); });
                         continue;
                     }
-                    Vector2 relative = (rc != null ? rc.velocity : Vector2.zero) - (ra != null ? ra.velocity : Vector2.zero);
                     Resolve(ra, rc, normal, depth, Bounciness(a, c));
                     if (enter)
                         messages.Add(() =>
                         {
-                            var contact = new[] { new ContactPoint2D { point = point, normal = normal } };
-                            Send(a, "OnCollisionEnter2D", new Collision2D { collider = c, otherCollider = a, contacts = contact, relativeVelocity = relative });
-                            Send(c, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = c, contacts = contact, relativeVelocity = -relative });
+                            var contact = new[] { new ContactPoint2D { point = point } };
+                            Send(a, "OnCollisionEnter2D", new Collision2D { collider = c, contacts = contact });
+                            Send(c, "OnCollisionEnter2D", new Collision2D { collider = a, contacts = contact });
                         });
                 }
             touching = now;
@@ -174,7 +167,7 @@ namespace UnityEngine
         static float Bounciness(Collider2D a, Collider2D c) =>
             Math.Max(a.sharedMaterial?.bounciness ?? 0, c.sharedMaterial?.bounciness ?? 0);
 
-        static float InvMass(Rigidbody2D b) => b == null || b.isKinematic ? 0 : 1f / Math.Max(b.mass, 1e-4f);
+        static float InvMass(Rigidbody2D b) => b == null || b.isKinematic ? 0 : 1f;
 
         /// <summary>Pushes the bodies apart along the normal (from a to c) and removes their closing speed.</summary>
         static void Resolve(Rigidbody2D ra, Rigidbody2D rc, Vector2 n, float depth, float bounce)
@@ -252,7 +245,7 @@ namespace UnityEngine
                 if (t >= 0 && t <= distance && t < bestT)
                 {
                     bestT = t;
-                    best = new RaycastHit2D { collider = c, distance = t, point = origin + d * t };
+                    best = new RaycastHit2D { collider = c, point = origin + d * t };
                 }
             }
             return best;

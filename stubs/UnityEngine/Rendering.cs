@@ -10,7 +10,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
         public RenderTexture targetTexture { get; set; }
         public static Camera main => allCameras.FirstOrDefault(c => c.tag == "MainCamera") ?? allCameras.FirstOrDefault();
         public static Camera[] allCameras =>
@@ -34,7 +33,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1f;
-        public bool mute;
         /// <summary>Blank clips last no time: only a looping source keeps playing.</summary>
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = loop && clip != null;
@@ -53,7 +51,6 @@ namespace UnityEngine
     public sealed class Animation : Behaviour, IEnumerable
     {
         public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
         public IEnumerator GetEnumerator() { yield break; }
     }
@@ -63,32 +60,24 @@ namespace UnityEngine
         public struct MinMaxCurve
         {
             public float constantMin, constantMax;
-            public MinMaxCurve(float c) { constantMin = constantMax = c; }
-            public static implicit operator MinMaxCurve(float c) => new MinMaxCurve(c);
         }
         public struct EmissionModule
         {
             internal ParticleSystem owner;
             public MinMaxCurve rate { get => owner.rate; set => owner.rate = value; }
-            public bool enabled { get; set; }
         }
         internal MinMaxCurve rate;
         public EmissionModule emission => new EmissionModule { owner = this };
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     public class Renderer : Component
     {
         public string sortingLayerName;
-        public int sortingOrder;
-        public bool enabled = true;
     }
-    public sealed class TrailRenderer : Renderer { public float time; }
+    public sealed class TrailRenderer : Renderer { }
 
     public class Texture : Object { public int width, height; }
-    public enum TextureFormat { RGB24, ARGB32, RGBA32 }
+    public enum TextureFormat { RGB24 }
     public sealed class Texture2D : Texture
     {
         public Texture2D(int w, int h, TextureFormat format, bool mipmap) { width = w; height = h; }
@@ -118,8 +107,8 @@ namespace UnityEngine
 
     public enum ConnectionTesterStatus
     {
-        Error = -2, Undetermined = -1, PrivateIPNoNATPunchthrough = 0, PrivateIPHasNATPunchthrough = 1, PublicIPIsConnectable = 2,
-        PublicIPPortBlocked = 3, PublicIPNoServerStarted = 4, LimitedNATPunchthroughPortRestricted = 5,
+        Error = -2, Undetermined = -1, PublicIPIsConnectable = 2,
+        PublicIPPortBlocked = 3, LimitedNATPunchthroughPortRestricted = 5,
         LimitedNATPunchthroughSymmetric = 6, NATpunchthroughFullCone = 7, NATpunchthroughAddressRestrictedCone = 8
     }
     public class Network

@@ -48,8 +48,8 @@ namespace UnityEngine
         public static void LogException(Exception e) => Write("Exception: ", e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
     }
 
-    public enum RuntimePlatform { OSXEditor, WindowsEditor, LinuxEditor, LinuxPlayer, Android, IPhonePlayer }
-    public enum SystemLanguage { Chinese, English, Japanese, Korean, Unknown }
+    public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
+    public enum SystemLanguage { Chinese, English, Japanese, Korean }
 
     public sealed class Application
     {
@@ -81,7 +81,7 @@ namespace UnityEngine
         public static int height { get; set; } = 1280;
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { Escape }
 
     public class Input
     {
@@ -96,19 +96,31 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>A key file in the save folder, one key, a tab and the escaped value a line: PlayerPrefs' and ES2's store.</summary>
+    internal static class KeyFile
+    {
+        internal static Dictionary<string, string> Read(string name)
+        {
+            string file = Path.Combine(Application.persistentDataPath, name);
+            return File.Exists(file)
+                ? File.ReadAllLines(file).Select(l => l.Split('\t', 2)).Where(p => p.Length == 2).ToDictionary(p => p[0], p => Uri.UnescapeDataString(p[1]))
+                : new Dictionary<string, string>();
+        }
+
+        internal static void Write(string name, string key, string value)
+        {
+            var d = Read(name);
+            d[key] = value;
+            File.WriteAllLines(Path.Combine(Application.persistentDataPath, name), d.Select(p => p.Key + "\t" + Uri.EscapeDataString(p.Value ?? "")));
+        }
+    }
+
     public sealed class PlayerPrefs
     {
-        static string file => Path.Combine(Application.persistentDataPath, "playerprefs.txt");
-        static Dictionary<string, string> Read() => File.Exists(file)
-            ? File.ReadAllLines(file).Select(l => l.Split('\t')).Where(p => p.Length == 2).ToDictionary(p => p[0], p => p[1])
-            : new Dictionary<string, string>();
+        const string file = "playerprefs.txt";
         public static int GetInt(string key) => GetInt(key, 0);
-        public static int GetInt(string key, int def) => Read().TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : def;
-        public static void SetInt(string key, int value)
-        {
-            var d = Read(); d[key] = value.ToString();
-            File.WriteAllLines(file, d.Select(p => p.Key + "\t" + p.Value));
-        }
+        public static int GetInt(string key, int def) => KeyFile.Read(file).TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : def;
+        public static void SetInt(string key, int value) => KeyFile.Write(file, key, value.ToString());
     }
 
     public class TextAsset : Object
@@ -131,7 +143,6 @@ namespace UnityEngine
         public static void Register(string path, Func<GameObject> factory) { factories[path] = factory; prefabs.Remove(path); }
 
         public static Object Load(string path, Type type) => Load(path);
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
         public static Object Load(string path)
         {
             if (prefabs.TryGetValue(path, out GameObject p) && p) return p;
@@ -207,7 +218,7 @@ namespace UnityEngine
     public class PropertyAttribute : Attribute { }
     public class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string h) { } }
     public class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string t) { } }
-    public class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
+    public class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } }
     public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } }
 }

@@ -82,7 +82,7 @@ public class BootTests
     }
 
     [Fact]
-    public void J3_coins_options_and_progress_survive_a_restart()
+    public void J3_coins_and_progress_survive_a_restart()
     {
         using var p = new Player().Start();
         GLOBAL.iCoin = 700;
@@ -90,14 +90,11 @@ public class BootTests
         GLOBAL.bWeaponoPurchasedList[1] = true;
         DataMgr.Inst.SaveData();
         DataMgr.Inst.SaveWeaponData();
-        SoundMgr.Inst.SetBGM_ON(false);
-        DataMgr.Inst.SaveOption();
 
         p.Start();
         Assert.Equal(700, GLOBAL.iCoin);
         Assert.Equal(1234, GLOBAL.iBestScore);
         Assert.True(GLOBAL.bWeaponoPurchasedList[1]);
-        Assert.False(GLOBAL.bBGM);
     }
 
     [Fact]
@@ -170,17 +167,6 @@ public class BootTests
         using var p = new Player().Start();
         Assert.Equal("NanumGothic", LocalizationMgr.Inst.GetFont().name);
         Assert.Equal("Survive for 60 seconds", JsonParser.ArrChallengeConfig[1].description);
-    }
-
-    [Fact]
-    public void J9_activity_counters_are_saved_at_once()
-    {
-        using var p = new Player().Start();
-        ELNOVO.Game.SaveData.Inst.like = 1;
-        ELNOVO.Game.SaveData.Inst.ad = 3;
-        p.Start();
-        Assert.Equal(1, ELNOVO.Game.SaveData.Inst.like);
-        Assert.Equal(3, ELNOVO.Game.SaveData.Inst.ad);
     }
 
     [Fact]

@@ -6,14 +6,13 @@ using Game.Weaponry;
 using Prj.Manager;
 using UnityEngine;
 using Xunit;
+using static Player;
 using Object = UnityEngine.Object;
 
 public class GameTests
 {
     static GameControl Control => Object.FindObjectOfType<GameControl>();
     static int Score => Object.FindObjectOfType<ScoreControl>().score;
-
-    static HostileObject Place(Vector3 at, float health = 1000) => Player.Place("Ball", at, health: health);
 
     [Fact]
     public void J39_the_first_run_plays_the_whole_tutorial_and_remembers_it()

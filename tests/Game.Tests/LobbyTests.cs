@@ -2,14 +2,13 @@ using System;
 using System.Linq;
 using ELNOVO.Global;
 using ELNOVO.Manager;
-using Prj.Lobby;
 using Prj.Manager;
 using UnityEngine;
 using Xunit;
+using static Player;
 
 public class LobbyTests
 {
-    static LobbyMgr Lobby => GameObject.Find("Lobby").GetComponent<LobbyMgr>();
     static string SlotWeapon(int slot) => Lobby.weaponSort_list[slot.ToString()].name;
 
     [Fact]
@@ -125,7 +124,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J23_J44_settings_toggle_music_for_good_and_like_and_rate_open_their_pages()
+    public void J9_J23_J44_settings_toggle_music_for_good_like_and_rate_open_their_pages_and_the_rate_count_is_kept()
     {
         using var p = new Player().ToLobby();
         PopupMgr.Inst.HidePopupNow();

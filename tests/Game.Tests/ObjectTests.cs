@@ -15,16 +15,6 @@ public class ObjectTests
     static GameControl Control => Object.FindObjectOfType<GameControl>();
     static HostileObject[] Objects => HostileObjectCreator.Inst.objectParent.GetComponentsInChildren<HostileObject>();
 
-    /// <summary>A round with no waves running, on ground that never gives way.</summary>
-    static Player Calm(int[] quests = null)
-    {
-        var p = new Player().StartRound(gc => gc.groundControl.maxHealth = 100000, quests: quests);
-        Control.lockLevelProgress();
-        HostileObjectCreator.Inst.destroyAllObjects();
-        p.Do("wait 0.1");
-        return p;
-    }
-
     static HostileObject Place(string name, Vector3 at, bool still = true) => Player.Place(name, at, still);
 
     static Bullet Shot(string bullet = "Plain") => Object.Instantiate((GameObject)Resources.Load("Prefabs/Bullets/" + bullet), TurretManager.Inst.objectParent.transform).GetComponent<Bullet>();
@@ -42,7 +32,7 @@ public class ObjectTests
     [Fact]
     public void J30_splitting_and_spawning_objects_release_their_inner_objects()
     {
-        using var p = Calm();
+        using var p = new Player().Calm();
         var splitter = Place("Splitter", new Vector3(5, 20));
         var spawner = Place("Spawner", new Vector3(13, 20));
         p.Do("wait 0.3");
@@ -66,7 +56,7 @@ public class ObjectTests
     [Fact]
     public void J30_a_sudden_drop_waits_then_falls_fast_and_a_weighted_object_gets_heavier_per_hit()
     {
-        using var p = Calm();
+        using var p = new Player().Calm();
         var dropper = Place("Dropper", new Vector3(5, 25), still: false);
         var weight = Place("Weight", new Vector3(13, 25));
         p.Do("wait 1");
@@ -80,7 +70,7 @@ public class ObjectTests
     [Fact]
     public void J30_a_triggering_object_spawns_on_each_hit_and_explodes_on_death()
     {
-        using var p = Calm();
+        using var p = new Player().Calm();
         var trigger = Place("Trigger", new Vector3(9, 25));
         p.Do("wait 0.3");
         Hit(trigger, 5);
@@ -93,7 +83,7 @@ public class ObjectTests
     [Fact]
     public void Status_effects_freeze_makes_the_next_hit_lethal_poison_ticks_and_sleep_wears_off()
     {
-        using var p = Calm();
+        using var p = new Player().Calm();
         var frozen = Place("Ball", new Vector3(4, 25));
         var poisoned = Place("Ball", new Vector3(9, 25));
         var sleepy = Place("Ball", new Vector3(14, 25));
@@ -123,7 +113,7 @@ public class ObjectTests
     [Fact]
     public void J32_a_boost_shows_its_icon_stacks_its_time_doubles_coins_and_runs_out()
     {
-        using var p = Calm();
+        using var p = new Player().Calm();
         var booster = Place("CoinBooster", new Vector3(9, 25));
         p.Do("wait 0.3");
         Hit(booster, 100);
@@ -158,7 +148,7 @@ public class ObjectTests
     [Fact]
     public void J35_night_falls_after_the_day_and_only_the_night_drops_meteors()
     {
-        using var p = Calm();
+        using var p = new Player().Calm();
         var night = Control.daylightControl.nightSprites[0];
         var day = Control.daylightControl;
         day.reset(true);
@@ -180,7 +170,7 @@ public class ObjectTests
     [Fact]
     public void J34_start_and_end_quests_complete_with_the_round_and_a_chain_breaks_on_another_target()
     {
-        using var p = Calm(new[] { 5, 4, 6 });
+        using var p = new Player().Calm(quests: new[] { 5, 4, 6 });
         var quests = GameResult.lastGame.challenges;
         Assert.True(quests[0].isCompleted);
         Assert.False(quests[2].isCompleted);
@@ -222,7 +212,7 @@ public class ObjectTests
     [Fact]
     public void J34_completing_every_quest_shows_each_notice_then_the_all_clear()
     {
-        using var p = Calm(new[] { 5, 7, 2 });
+        using var p = new Player().Calm(quests: new[] { 5, 7, 2 });
         var quests = GameResult.lastGame.challenges;
         Assert.True(quests[0].isCompleted);
         p.Do("touch 360 400");
@@ -244,7 +234,7 @@ public class ObjectTests
     [Fact]
     public void J30_creator_and_booster_objects_leave_their_bullets_drones_and_boosts_behind()
     {
-        using var p = Calm();
+        using var p = new Player().Calm();
         var creator = Place("BulletCreator", new Vector3(4, 25));
         var droneCreator = Place("DroneCreator", new Vector3(9, 25));
         var magazine = Place("MagazineBooster", new Vector3(14, 25));
@@ -261,7 +251,7 @@ public class ObjectTests
     [Fact]
     public void J30_a_spider_spins_webs_that_hold_objects_and_a_paw_swats_objects_down()
     {
-        using var p = Calm();
+        using var p = new Player().Calm();
         var spider = Place("Spider", new Vector3(9, 24));
         for (int i = 0; i < 100 && !Objects.Any(o => o.name == "SpiderWeb"); i++) p.Do("wait 0.1");
         var web = Objects.First(o => o.name == "SpiderWeb");

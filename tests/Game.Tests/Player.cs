@@ -84,6 +84,21 @@ public sealed class Player : IDisposable
         return this;
     }
 
+    /// <summary>A round with no waves running and no objects in the field, on ground that never gives way.</summary>
+    public Player Calm(int weapon = 26, int[] quests = null)
+    {
+        StartRound(gc => gc.groundControl.maxHealth = 100000, weapon, quests);
+        Object.FindObjectOfType<Game.GameControl>().lockLevelProgress();
+        Game.HostileObjectCreator.Inst.destroyAllObjects();
+        Do("wait 0.1");
+        return this;
+    }
+
+    public static Prj.Lobby.LobbyMgr Lobby => GameObject.Find("Lobby").GetComponent<Prj.Lobby.LobbyMgr>();
+
+    /// <summary>A ball put in play, held in the air, with the health given.</summary>
+    public static Game.Objects.HostileObject Place(Vector3 at, float health = 1000) => Place("Ball", at, health: health);
+
     /// <summary>An object put in play by the game's own creator, held in the air unless it should fall.</summary>
     public static Game.Objects.HostileObject Place(string name, Vector3 at, bool still = true, float health = 0)
     {

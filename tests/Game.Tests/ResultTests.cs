@@ -3,15 +3,14 @@ using System.Linq;
 using ELNOVO.Global;
 using Game;
 using Game.Objects;
-using Prj.Lobby;
 using Prj.Manager;
 using UnityEngine;
 using Xunit;
+using static Player;
 using Object = UnityEngine.Object;
 
 public class ResultTests
 {
-    static LobbyMgr Lobby => GameObject.Find("Lobby").GetComponent<LobbyMgr>();
 
     static void KillABall(Player p)
     {
@@ -65,7 +64,7 @@ public class ResultTests
     }
 
     [Fact]
-    public void The_draw_never_gives_the_starter_weapons_or_an_epic_one_and_pays_coins_for_a_duplicate()
+    public void The_draw_never_gives_an_epic_weapon_and_pays_coins_for_a_duplicate()
     {
         using var p = new Player().ToLobby();
         PopupMgr.Inst.HidePopupNow();

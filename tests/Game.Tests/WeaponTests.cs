@@ -2,7 +2,6 @@ using System.Linq;
 using ELNOVO.Global;
 using Game;
 using Game.Boosts;
-using Game.Objects;
 using Game.Weaponry;
 using Game.Weaponry.Bullets;
 using Game.Weaponry.Turrets;
@@ -11,6 +10,7 @@ using Prj.Lobby;
 using Prj.Manager;
 using UnityEngine;
 using Xunit;
+using static Player;
 using Object = UnityEngine.Object;
 
 public class WeaponTests
@@ -26,14 +26,7 @@ public class WeaponTests
     }
 
     /// <summary>No more waves and nothing falling: only what the test places.</summary>
-    static void Calm()
-    {
-        Object.FindObjectOfType<GameControl>().lockLevelProgress();
-        HostileObjectCreator.Inst.destroyAllObjects();
-    }
     static T Weapon<T>() where T : Weapon => TurretManager.Inst.turrets[0].GetComponentInChildren<T>();
-
-    static HostileObject Place(Vector3 at, float health = 1000) => Player.Place("Ball", at, health: health);
 
     [Fact]
     public void J28_J33_a_weapon_bought_in_the_lobby_is_the_turret_of_the_next_round()
@@ -56,8 +49,7 @@ public class WeaponTests
     [Fact]
     public void A_burst_fires_its_shots_one_fire_delay_apart_then_waits_for_the_next_burst()
     {
-        using var p = new Player().StartRound(weapon: 1);
-        Calm();
+        using var p = new Player().Calm(weapon: 1);
         p.Do("touch 360 400", "release", "wait 0.06");
         Assert.Equal(2, Bullets.Length);
         p.Do("wait 0.1");
@@ -71,8 +63,7 @@ public class WeaponTests
     [Fact]
     public void A_charged_shot_deals_more_damage_the_longer_it_was_held()
     {
-        using var p = new Player().StartRound(weapon: 19);
-        Calm();
+        using var p = new Player().Calm(weapon: 19);
         p.Do("touch 360 400", "wait 0.3", "release", "wait 0.04");
         var quick = Bullets.Single();
         Assert.Equal(10f, quick.damage);
@@ -85,8 +76,7 @@ public class WeaponTests
     [Fact]
     public void A_multishot_fans_its_shots_evenly_around_straight_up()
     {
-        using var p = new Player().StartRound(weapon: 2);
-        Calm();
+        using var p = new Player().Calm(weapon: 2);
         p.Do("touch 360 400", "release");
         var angles = Bullets.Select(b => Mathf.Atan2(-b.getBulletVelocity().x, b.getBulletVelocity().y) * Mathf.Rad2Deg).OrderBy(a => a).ToArray();
         Assert.Equal(3, angles.Length);
@@ -99,8 +89,7 @@ public class WeaponTests
     [Fact]
     public void A_homing_shot_turns_toward_the_nearest_object()
     {
-        using var p = new Player().StartRound(weapon: 5);
-        Calm();
+        using var p = new Player().Calm(weapon: 5);
         Place(new Vector3(15, 20));
         p.Do("wait 0.3", "touch 360 600", "release", "wait 0.15");
         var shot = Bullets.OfType<HomingBullet>().First();
@@ -110,8 +99,7 @@ public class WeaponTests
     [Fact]
     public void An_explosion_damages_what_is_within_its_radius_only()
     {
-        using var p = new Player().StartRound(weapon: 6);
-        Calm();
+        using var p = new Player().Calm(weapon: 6);
         var near = Place(new Vector3(9, 14));
         var beside = Place(new Vector3(10.5f, 14));
         var far = Place(new Vector3(16, 14));
@@ -127,8 +115,7 @@ public class WeaponTests
     [Fact]
     public void A_magazine_runs_dry_and_reloads_when_unlimited_ammo_is_off()
     {
-        using var p = new Player().StartRound();
-        Calm();
+        using var p = new Player().Calm();
         var magazine = Object.FindObjectOfType<Game.UI.MagazineDisplay>();
         UnlimitedMagazineBoost.setTutorialState(false);
         var weapon = Weapon<StartingWeapon>();
@@ -144,8 +131,7 @@ public class WeaponTests
     [Fact]
     public void The_unlimited_magazine_of_every_round_never_runs_dry()
     {
-        using var p = new Player().StartRound();
-        Calm();
+        using var p = new Player().Calm();
         Assert.True(UnlimitedMagazineBoost.isEnabled);
         p.Do("touch 360 400", "wait 3", "release");
         Assert.True(Bullets.Length > Weapon<StartingWeapon>().magazineSize);
@@ -154,8 +140,7 @@ public class WeaponTests
     [Fact]
     public void Hits_charge_the_fever_which_changes_the_turret_for_a_while()
     {
-        using var p = new Player().StartRound(weapon: 30);
-        Calm();
+        using var p = new Player().Calm(weapon: 30);
         var fever = (TransformTurret)TurretManager.Inst.turrets[0];
         fever.maxFeverCharge = 50;
         Place(new Vector3(9, 14), 100000);
@@ -172,8 +157,7 @@ public class WeaponTests
     [Fact]
     public void Coins_earned_in_the_round_level_the_coin_weapon_up()
     {
-        using var p = new Player().StartRound(weapon: 29);
-        Calm();
+        using var p = new Player().Calm(weapon: 29);
         var weapon = Weapon<CoinLevelWeapon>();
         Assert.IsType<PlainBullet>(weapon.bulletToFire);
         for (int i = 0; i < 5; i++) Place(new Vector3(9, 14 + i), 5);

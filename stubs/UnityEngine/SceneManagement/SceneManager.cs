@@ -4,6 +4,5 @@ namespace UnityEngine.SceneManagement
     public class SceneManager
     {
         public static AsyncOperation LoadSceneAsync(string name) => Engine.LoadSceneAsync(name);
-        public static void LoadScene(string name) => Engine.LoadScene(name);
     }
 }

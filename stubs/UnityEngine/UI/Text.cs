@@ -2,7 +2,7 @@
 namespace UnityEngine.UI
 {
     public class UIBehaviour : MonoBehaviour { }
-    public abstract class Graphic : UIBehaviour { public Color color = Color.white; }
+    public abstract class Graphic : UIBehaviour { }
     public abstract class MaskableGraphic : Graphic { }
     public class Text : MaskableGraphic { public string text = ""; }
 }
