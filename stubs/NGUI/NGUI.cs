@@ -128,14 +128,11 @@ public class UICenterOnChild : MonoBehaviour
 
 public class SpringPanel : MonoBehaviour
 {
-    public Vector3 target;
     /// <summary>Moves the panel to the target; the spring itself is not animated.</summary>
     public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
     {
-        var sp = go.GetComponent<SpringPanel>() ?? go.AddComponent<SpringPanel>();
-        sp.target = pos;
         go.transform.localPosition = pos;
-        return sp;
+        return go.GetComponent<SpringPanel>() ?? go.AddComponent<SpringPanel>();
     }
 }
 

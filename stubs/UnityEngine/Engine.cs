@@ -113,7 +113,7 @@ namespace UnityEngine
             {
                 if (mb.destroyed) continue;
                 if (nowActive) Wake(mb);
-                else { Sleep(mb); StopCoroutines(mb, (string)null); }
+                else { Sleep(mb); StopCoroutines(mb, null); }
             }
         }
 
@@ -149,7 +149,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb && !c.gameObject.isAsset)
             {
                 Sleep(mb);
-                StopCoroutines(mb, (string)null);
+                StopCoroutines(mb, null);
                 if (mb.awoken) Messages.Send(mb, "OnDestroy");
                 behaviours.Remove(mb);
             }

@@ -53,7 +53,7 @@ public class GameTests
         var drone = HostileObjectCreator.Inst.objectParent.GetComponentsInChildren<BonusDroneHostileObject>().Single();
         Assert.InRange(drone.transform.position.y, 20f, 28f);
         Assert.True(drone.transform.position.x > 0);
-        drone.onHitBy(Object.Instantiate((GameObject)Resources.Load("Prefabs/Bullets/Plain")).GetComponent<Bullet>(), drone.GetComponent<Rigidbody2D>(), Vector2.zero, 1000f);
+        Hit(drone, 1000f);
         Assert.Equal(1, GameResult.lastGame.objectKillData.droneKills);
     }
 

@@ -8,19 +8,13 @@ using Game.UI;
 using Game.Weaponry;
 using UnityEngine;
 using Xunit;
+using static Player;
 using Object = UnityEngine.Object;
 
 public class ObjectTests
 {
     static GameControl Control => Object.FindObjectOfType<GameControl>();
     static HostileObject[] Objects => HostileObjectCreator.Inst.objectParent.GetComponentsInChildren<HostileObject>();
-
-    static HostileObject Place(string name, Vector3 at, bool still = true) => Player.Place(name, at, still);
-
-    static Bullet Shot(string bullet = "Plain") => Object.Instantiate((GameObject)Resources.Load("Prefabs/Bullets/" + bullet), TurretManager.Inst.objectParent.transform).GetComponent<Bullet>();
-
-    static void Hit(HostileObject h, float damage) =>
-        h.onHitBy(Shot(), h.GetComponent<Rigidbody2D>(), Vector2.zero, damage);
 
     /// <summary>A bullet that meets the object at its centre on the next physics step.</summary>
     static void Strike(Player p, HostileObject h, string bullet)

@@ -99,6 +99,14 @@ public sealed class Player : IDisposable
     /// <summary>A ball put in play, held in the air, with the health given.</summary>
     public static Game.Objects.HostileObject Place(Vector3 at, float health = 1000) => Place("Ball", at, health: health);
 
+    /// <summary>A bullet of the kind named, fired by no weapon, among the turrets' bullets.</summary>
+    public static Game.Weaponry.Bullet Shot(string bullet = "Plain") =>
+        Object.Instantiate((GameObject)Resources.Load("Prefabs/Bullets/" + bullet), Game.TurretManager.Inst.objectParent.transform).GetComponent<Game.Weaponry.Bullet>();
+
+    /// <summary>The object takes a plain bullet's hit for the damage given.</summary>
+    public static void Hit(Game.Objects.HostileObject h, float damage) =>
+        h.onHitBy(Shot(), h.GetComponent<Rigidbody2D>(), Vector2.zero, damage);
+
     /// <summary>An object put in play by the game's own creator, held in the air unless it should fall.</summary>
     public static Game.Objects.HostileObject Place(string name, Vector3 at, bool still = true, float health = 0)
     {

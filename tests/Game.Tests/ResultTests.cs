@@ -11,7 +11,6 @@ using Object = UnityEngine.Object;
 
 public class ResultTests
 {
-
     static void KillABall(Player p)
     {
         Player.Place("Ball", new Vector3(9, 14));
