@@ -47,10 +47,11 @@ namespace Host
             Resources.Register("Prefabs/Bullets/Plain", () => Bullet<PlainBullet>("Bullet_Plain", 0.4f));
             Resources.Register("Prefabs/Bullets/TutorialFreezer", () =>
             {
-                // It waits in the air for the whole shooting lesson, freezing each target that falls on it.
+                // It waits in the air for the whole shooting lesson, freezing each target that falls on it
+                // once: its re-hit delay lasts its whole life, so a frozen target waits for the player's shot.
                 var g = Bullet<TutorialObjectFreezerBullet>("Bullet_TutorialFreezer", 0.6f);
                 var b = g.GetComponent<TutorialObjectFreezerBullet>();
-                b.lifeTime = 600; b.life = 100; b.reflectHeightPower = 0; b.nextHitDelay = 5f;
+                b.lifeTime = 600; b.life = 100; b.reflectHeightPower = 0; b.nextHitDelay = 600f;
                 return g;
             });
             Resources.Register("Prefabs/Turrets/StarterCannon", () => Turret<Turret, BasicWeapon>("Turret_StarterCannon", "Prefabs/Bullets/Plain", w => w.delayBetweenFire = 0.2f));

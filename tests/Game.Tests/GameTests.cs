@@ -45,9 +45,26 @@ public class GameTests
     }
 
     [Fact]
+    public void J39_a_frozen_target_waits_for_the_players_shot()
+    {
+        using var p = new Player().Start();
+        p.Do("click Btn_Next", "click Btn_Next", "wait 2", "touch 160 400", "release", "touch 560 400", "release", "wait 10");
+        Assert.Contains("It is frozen: now shoot it down!", p.Do("show"));
+        p.Do("touch 360 400", "wait 0.3", "release", "wait 10");
+        Assert.Contains("Frozen again: finish it!", p.Do("show"));
+        p.Do("touch 360 400", "wait 0.3", "release", "wait 2", "click Btn_CloseTutorial");
+        Assert.True(p.Logged("F_TUTORIAL_FINISH"));
+    }
+
+    [Fact]
     public void J29_J32_the_drone_of_a_wave_change_flies_in_over_the_field_and_counts_as_a_drone_kill()
     {
-        using var p = new Player().StartRound(gc => gc.groundControl.maxHealth = 100000);
+        // Falling objects pass through each other here, so none can knock the drone off its course.
+        using var p = new Player().StartRound(gc =>
+        {
+            gc.groundControl.maxHealth = 100000;
+            Physics2D.IgnoreLayerCollision(Host.Scenes.LayerHostile, Host.Scenes.LayerHostile);
+        });
         for (int i = 0; i < 40 && LevelControl.getCurrentWave() < 1; i++) p.Do("wait 0.5");
         p.Do("wait 1");
         var drone = HostileObjectCreator.Inst.objectParent.GetComponentsInChildren<BonusDroneHostileObject>().Single();
