@@ -11,7 +11,6 @@ using Object = UnityEngine.Object;
 
 public class GameTests
 {
-    static GameControl Control => Object.FindObjectOfType<GameControl>();
     static int Score => Object.FindObjectOfType<ScoreControl>().score;
 
     [Fact]
@@ -32,8 +31,8 @@ public class GameTests
     [Fact]
     public void J39_a_target_shot_while_it_falls_is_frozen_later_and_the_tutorial_goes_on()
     {
-        using var p = new Player().Start();
-        p.Do("click Btn_Next", "click Btn_Next", "wait 2", "touch 160 400", "release", "touch 560 400", "release", "wait 1.5", "touch 360 400", "wait 1", "release");
+        using var p = new Player().ToShootingLesson();
+        p.Do("wait 1.5", "touch 360 400", "wait 1", "release");
         Assert.Single(Object.FindObjectsOfType<Game.Objects.Tutorial.TutorialHostileObject>());
         for (int i = 0; i < 80 && !p.Logged("F_TUTORIAL_FINISH"); i++)
         {
@@ -47,8 +46,8 @@ public class GameTests
     [Fact]
     public void J39_a_frozen_target_waits_for_the_players_shot()
     {
-        using var p = new Player().Start();
-        p.Do("click Btn_Next", "click Btn_Next", "wait 2", "touch 160 400", "release", "touch 560 400", "release", "wait 10");
+        using var p = new Player().ToShootingLesson();
+        p.Do("wait 10");
         Assert.Contains("It is frozen: now shoot it down!", p.Do("show"));
         p.Do("touch 360 400", "wait 0.3", "release", "wait 10");
         Assert.Contains("Frozen again: finish it!", p.Do("show"));

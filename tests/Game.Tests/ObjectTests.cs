@@ -13,7 +13,6 @@ using Object = UnityEngine.Object;
 
 public class ObjectTests
 {
-    static GameControl Control => Object.FindObjectOfType<GameControl>();
     static HostileObject[] Objects => HostileObjectCreator.Inst.objectParent.GetComponentsInChildren<HostileObject>();
 
     /// <summary>A bullet that meets the object at its centre on the next physics step.</summary>

@@ -50,12 +50,19 @@ public sealed class Player : IDisposable
         return this;
     }
 
+    /// <summary>A first run: the intro, then the tutorial's two marked taps, which start its shooting lesson.</summary>
+    public Player ToShootingLesson()
+    {
+        Start();
+        Do("click Btn_Next", "click Btn_Next", "wait 2", "touch 160 400", "release", "touch 560 400", "release");
+        return this;
+    }
+
     /// <summary>A first run: the intro, then the whole tutorial, played by touch.</summary>
     public Player PlayTutorial()
     {
-        Start();
-        Do("click Btn_Next", "click Btn_Next", "wait 2", "touch 160 400", "release", "touch 560 400", "release", "wait 4.5",
-           "touch 360 400", "wait 0.3", "release", "wait 4", "touch 360 400", "wait 0.3", "release", "wait 2",
+        ToShootingLesson();
+        Do("wait 4.5", "touch 360 400", "wait 0.3", "release", "wait 4", "touch 360 400", "wait 0.3", "release", "wait 2",
            "click Btn_CloseTutorial", "wait 1");
         return this;
     }
@@ -79,7 +86,7 @@ public sealed class Player : IDisposable
         ToLobby();
         Prj.Manager.PopupMgr.Inst.HidePopupNow();
         Do("click Btn_Play", "wait 1");
-        beforeStart?.Invoke(Object.FindObjectOfType<Game.GameControl>());
+        beforeStart?.Invoke(Control);
         Do("click GameStartSlide", "wait 1.5");
         return this;
     }
@@ -88,12 +95,13 @@ public sealed class Player : IDisposable
     public Player Calm(int weapon = 26, int[] quests = null)
     {
         StartRound(gc => gc.groundControl.maxHealth = 100000, weapon, quests);
-        Object.FindObjectOfType<Game.GameControl>().lockLevelProgress();
+        Control.lockLevelProgress();
         Game.HostileObjectCreator.Inst.destroyAllObjects();
         Do("wait 0.1");
         return this;
     }
 
+    public static Game.GameControl Control => Object.FindObjectOfType<Game.GameControl>();
     public static Prj.Lobby.LobbyMgr Lobby => GameObject.Find("Lobby").GetComponent<Prj.Lobby.LobbyMgr>();
 
     /// <summary>A ball put in play, held in the air, with the health given.</summary>

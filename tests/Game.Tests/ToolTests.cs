@@ -14,7 +14,7 @@ public class ToolTests
     public void J40_the_game_scene_alone_runs_its_own_waves_quests_and_test_script()
     {
         using var p = new Player().Start("Game_Scene_Beta", 2);
-        var gc = Object.FindObjectOfType<GameControl>();
+        var gc = Player.Control;
         Assert.Equal(new[] { "Hit balls 10 times", "Survive for 30 seconds" }, gc.challengeControl.activeChallenges.Select(c => c.challengeConfig.description));
         Assert.Same(gc.levelControl.testWaveConfigs[0], LevelControl.getCurrentWaveConfig());
         Assert.StartsWith("Wave 0", gc.levelControl.testLabel.text);
@@ -82,7 +82,7 @@ public class ToolTests
         Assert.Same(groups[1].turrets[2], TurretManager.Inst.turrets[0]);
         p.Do("click Btn_Turret_Joker");
         Assert.IsType<JokerShotWeapon>(TurretManager.Inst.turrets[0].GetComponentInChildren<Weapon>());
-        var stage = Object.FindObjectOfType<GameControl>().screenShakerTarget;
+        var stage = Player.Control.screenShakerTarget;
         p.Do("click Btn_Pan_50");
         Assert.Equal(-600f / Scenes.PixelsPerUnit, stage.position.x, 3);
         p.Do("click Btn_Pan_100");
