@@ -94,11 +94,11 @@ public class AdsMgr : MonoBehaviour
         
         // Android only: AndroidJavaClass works only on an Android device, and the null checks do
         // not stop it from failing on other platforms.
-        var c = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        using var c = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         if (c == null)
             return;
         
-        var activity = c.GetStatic<AndroidJavaObject>("currentActivity");
+        using var activity = c.GetStatic<AndroidJavaObject>("currentActivity");
         if (activity == null)
             return;
 

@@ -44,12 +44,12 @@ namespace Game
 			_maxWaveLevelAllowed = _activeMaxChallengeLevel + maxDiscoveryLevel;
 			if(_maxWaveLevelAllowed < minimumLevelCeiling) { _maxWaveLevelAllowed = minimumLevelCeiling; }
 
+			totalgameTimer = 0;
+
 			setInitialWave(_challengeControl, _objectCreator, startingLevel);
 
 			currentWaveTimer = 0;
 			totalWaveTimer = 0;
-
-			totalgameTimer = 0;
 
 			Debug.Log("Level start: " + _activeMaxChallengeLevel.ToString() + " / " + maxDiscoveryLevel.ToString());
 
@@ -167,8 +167,6 @@ namespace Game
 		{
 			Debug.Log("Initial wave setup");
 
-			// Uses totalgameTimer before reset zeroes it, so it holds the previous session's value
-			// on a restart.
 			ChallengeConfig req = _challengeControl.getChallengeOnWaveRequested(totalgameTimer);
 
 			currentWave = _startingLevel;

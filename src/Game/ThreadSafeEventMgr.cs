@@ -83,12 +83,12 @@ namespace Game
                         }
                     }
                 }
+                foreach (var id in this.deletes)
+                {
+                    this.events.Remove(id);
+                }
+                this.deletes.Clear();
             }
-            foreach (var id in this.deletes)
-            {
-                this.events.Remove(id);
-            }
-            this.deletes.Clear();
         }
 
         /// <summary>

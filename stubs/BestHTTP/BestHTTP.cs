@@ -1,6 +1,7 @@
-// Stand-in for the BestHTTP library: a GET with the fields as query parameters, through
-// System.Net.Http.HttpClient. The request runs when its State is first read after Send, so that the
-// Timeout set after Send counts, and the frame loop never races the network.
+// Stand-in for the BestHTTP library: a GET with the fields as query parameters, or a POST with
+// them as a form body, through System.Net.Http.HttpClient. The request runs when its State is
+// first read after Send, so that the Timeout set after Send counts, and the frame loop never races
+// the network.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace BestHTTP
 {
-    public enum HTTPMethods { Get }
+    public enum HTTPMethods { Get, Post }
 
     public enum HTTPRequestStates { Initial, Queued, Processing, Finished, Error, Aborted, ConnectionTimedOut, TimedOut }
 
@@ -48,11 +49,13 @@ namespace BestHTTP
             state = HTTPRequestStates.Processing;
             string query = string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value ?? "")));
             var target = new UriBuilder(uri);
-            if (query.Length > 0) target.Query = (target.Query.TrimStart('?') + (target.Query.Length > 1 ? "&" : "") + query);
+            if (query.Length > 0 && method == HTTPMethods.Get) target.Query = (target.Query.TrimStart('?') + (target.Query.Length > 1 ? "&" : "") + query);
             try
             {
                 using var client = new HttpClient { Timeout = Timeout };
-                using var resp = client.Send(new HttpRequestMessage(new HttpMethod(method.ToString().ToUpperInvariant()), target.Uri));
+                var message = new HttpRequestMessage(new HttpMethod(method.ToString().ToUpperInvariant()), target.Uri);
+                if (method == HTTPMethods.Post) message.Content = new FormUrlEncodedContent(fields);
+                using var resp = client.Send(message);
                 using var ms = new MemoryStream();
                 resp.Content.ReadAsStream().CopyTo(ms);
                 Response = new HTTPResponse { Data = ms.ToArray() };

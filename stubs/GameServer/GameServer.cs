@@ -1,6 +1,6 @@
-// Stand-in for the game's server on this machine: answers GET data.php (fields zip, device,
+// Stand-in for the game's server on this machine: answers data.php (fields zip, device,
 // userversion, dv, locale) with the game data JSON read from the file that ships with the game,
-// gzipped when zip=1. Usage: GameServer [URL-prefix] [data.json]
+// gzipped when zip=1; the fields come as a POST form body or as GET query parameters. Usage: GameServer [URL-prefix] [data.json]
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -32,7 +32,9 @@ namespace GameServer
                 HttpListenerContext ctx;
                 try { ctx = listener.GetContext(); } catch (Exception) { return; }
                 var q = ctx.Request.QueryString;
-                LastRequest = "GET " + ctx.Request.Url.AbsolutePath + " zip=" + q["zip"] + " device=" + q["device"] +
+                if (ctx.Request.HttpMethod == "POST")
+                    q = System.Web.HttpUtility.ParseQueryString(new StreamReader(ctx.Request.InputStream).ReadToEnd());
+                LastRequest = ctx.Request.HttpMethod + " " + ctx.Request.Url.AbsolutePath + " zip=" + q["zip"] + " device=" + q["device"] +
                               " userversion=" + q["userversion"] + " dv=" + q["dv"] + " locale=" + q["locale"];
                 Console.WriteLine(LastRequest);
                 byte[] body = Array.Empty<byte>();

@@ -65,6 +65,7 @@ namespace UnityEngine
             }
         }
         public static string streamingAssetsPath => Path.Combine(root, "StreamingAssets");
+        public static string temporaryCachePath => Path.GetTempPath();
         public static string dataPath => root;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         /// <summary>The device language: the GAME_LANGUAGE environment variable, else English.</summary>

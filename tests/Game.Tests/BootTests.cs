@@ -51,7 +51,7 @@ public class BootTests
         using var p = new Player("http://127.0.0.1:" + port + "/");
         using var server = new DataServer("http://127.0.0.1:" + port + "/", ServedData(p, 20000));
         p.Start();
-        Assert.Equal("GET /data.php zip=1 device=android userversion=101 dv=10225 locale=English", server.LastRequest);
+        Assert.Equal("POST /data.php zip=1 device=android userversion=101 dv=10225 locale=English", server.LastRequest);
         Assert.True(p.Logged("server data get"));
         Assert.Equal("Served Cannon", JsonParser.gameInfo.weapon_list["26"].name);
         Assert.Equal(20000, GLOBAL.iDataVersion);

@@ -349,9 +349,10 @@ namespace ELNOVO.Manager
 
             if (File.Exists(Application.persistentDataPath + sInfoFilename))
             {
-                FileStream file = File.Open(Application.persistentDataPath + sInfoFilename, FileMode.Open);
-                gameData = (GAMEINFO_DATA)formatter.Deserialize(file);
-                file.Close();
+                using (FileStream file = File.Open(Application.persistentDataPath + sInfoFilename, FileMode.Open))
+                {
+                    gameData = (GAMEINFO_DATA)formatter.Deserialize(file);
+                }
 
                 return gameData;
             }

@@ -101,7 +101,7 @@ namespace ELNOVO.Manager
 
         public string GetProgress()
         {
-            return "加载中..." + ((async.progress + 0.1f) * 100f).ToString("F0") + "%";
+            return "加载中..." + (Mathf.Clamp01(async.progress + 0.1f) * 100f).ToString("F0") + "%";
         }
 
 

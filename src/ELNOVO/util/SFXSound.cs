@@ -16,8 +16,8 @@ namespace ELNOVO.util
 		}
 
 		public void Stop() {
-			// Before Play's coroutine has run, sfxSource is still null here.
-			sfxSource.Stop ();
+			// Read here, since before Play's coroutine has run sfxSource is still null.
+			GetComponent<AudioSource> ().Stop ();
 			Object.Destroy (gameObject);
 		}
 

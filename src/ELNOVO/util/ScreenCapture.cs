@@ -36,6 +36,7 @@ namespace ELNOVO.util
 				Texture2D screenShot = GetScreenshot(CaptureMethod.AppCapture_Synch);
 				byte[] bytes = UnityEngine.ImageConversion.EncodeToPNG(screenShot);
 				System.IO.File.WriteAllBytes(filePath, bytes);
+				DestroyObject(screenShot);
 			
 			}else if (method == CaptureMethod.ReadPixels_Asynch) {
 				StartCoroutine (SaveScreenshot_ReadPixelsAsynch (filePath));
@@ -54,6 +55,7 @@ namespace ELNOVO.util
 				Texture2D screenShot = GetScreenshot(CaptureMethod.RenderToTex_Synch);
 				byte[] bytes = UnityEngine.ImageConversion.EncodeToPNG(screenShot);
 				System.IO.File.WriteAllBytes(filePath, bytes);
+				DestroyObject(screenShot);
 			}
 		}
 
@@ -93,7 +95,7 @@ namespace ELNOVO.util
 
 			RenderTexture.active = rt;
 			screenShot.ReadPixels (new Rect (0, 0, Screen.width, Screen.height), 0, 0);
-			Camera.main.targetTexture = null;
+			if (Camera.main != null) Camera.main.targetTexture = null;
 			RenderTexture.active = null;
 			Destroy (rt);
 
@@ -102,6 +104,7 @@ namespace ELNOVO.util
 
 			byte[] bytes = UnityEngine.ImageConversion.EncodeToPNG(screenShot);
 			System.IO.File.WriteAllBytes(filePath, bytes);
+			DestroyObject (screenShot);
 		}
 
 		/// <summary>
@@ -122,6 +125,7 @@ namespace ELNOVO.util
 				Texture2D screenShot = GetPartialScreenshot (CaptureMethod.RenderToTex_Synch, _aspectRatio, _targetCams);
 				byte[] bytes = UnityEngine.ImageConversion.EncodeToPNG(screenShot);
 				System.IO.File.WriteAllBytes(filePath, bytes);
+				DestroyObject(screenShot);
 
 			}
 		}
@@ -129,8 +133,8 @@ namespace ELNOVO.util
 		public Texture2D GetScreenshot(CaptureMethod method)
 		{
 			if (method == CaptureMethod.AppCapture_Synch) {
-				// Builds a unique temp path from the TEMP environment variable and the counter.
-				string tempName = Environment.GetEnvironmentVariable ("TEMP") + "/screenshotBuffer" + tempFileCount + ".png";
+				// Builds a unique temp path from the app's temporary cache folder and the counter.
+				string tempName = Application.temporaryCachePath + "/screenshotBuffer" + tempFileCount + ".png";
 				tempFileCount++;
 				UnityEngine.ScreenCapture.CaptureScreenshot (tempName);
 				WWW tempWWW = new WWW ("file://" + tempName.Replace (Path.DirectorySeparatorChar.ToString (), "/"));
@@ -161,7 +165,7 @@ namespace ELNOVO.util
 
 				RenderTexture.active = rt;
 				screenShot.ReadPixels (new Rect (0, 0, Screen.width, Screen.height), 0, 0);
-				Camera.main.targetTexture = null;
+				if (Camera.main != null) Camera.main.targetTexture = null;
 				RenderTexture.active = null;
 				Destroy (rt);
 
@@ -226,7 +230,7 @@ namespace ELNOVO.util
 				RenderTexture.active = rt;
 				// Reads only the cropped area from the full-size render texture.
 				screenShot.ReadPixels (aspectArea, 0, 0);
-				Camera.main.targetTexture = null;
+				if (Camera.main != null) Camera.main.targetTexture = null;
 				RenderTexture.active = null;
 				Destroy (rt);
 

@@ -17,10 +17,6 @@ namespace ELNOVO.util
 				return _min;
 			}
 			Debug.Log ("123e123");
-			// Reseeds the global Unity generator from the current millisecond, so calls within the
-			// same millisecond give the same value, and other users of UnityEngine.Random are
-			// affected.
-			UnityEngine.Random.seed = DateTime.Now.Millisecond;
 			// Adds one because the int overload of Range excludes the maximum; this makes _max
 			// inclusive.
 			return UnityEngine.Random.Range (_min, _max + 1);
@@ -31,7 +27,6 @@ namespace ELNOVO.util
 			if (_min == _max) {
 				return _min;
 			}
-			UnityEngine.Random.seed = DateTime.Now.Millisecond;
 			// The float overload of Range already includes the maximum.
 			return UnityEngine.Random.Range (_min, _max );
 		}
@@ -80,8 +75,7 @@ namespace ELNOVO.util
 				path = path.Substring (0, path.LastIndexOf('/'));
 				return Path.Combine (path, filename);
 			} else {
-				// On other platforms the file name is ignored and only the folder is returned.
-				return Application.persistentDataPath;
+				return Path.Combine (Application.persistentDataPath, filename);
 			}
 		}
 

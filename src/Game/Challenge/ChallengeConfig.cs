@@ -56,8 +56,7 @@ namespace Game.Challenge
         //-------------------------------------------------------------------------
         void Start()
         {
-            // Registered in Start, so a config created this frame is not yet in items and
-            // getCloneID may reuse its ID.
+            // Clones are registered already in clone, so getCloneID never hands out a taken ID.
             items[challengeID] = this;           
         }
 
@@ -150,6 +149,7 @@ namespace Game.Challenge
             _config.waveConfigID = int.Parse(_info[6]);
             _config.specificWaveConfig = null;
             string[] _objectNames = _info[7].Split(';');
+            _config._objectList = _info[7];
             _config.targetObjects = new GameObject[_objectNames.Length];
             for (int i = 0, iLen = _objectNames.Length; i < iLen; i++)
             {
@@ -204,6 +204,7 @@ namespace Game.Challenge
             int _challengeID = getCloneID(_modifyingWaveLevel);
 			_obj.name = "ChallengeConfig_" + _challengeID;
             _config.challengeID = _challengeID;
+            items[_challengeID] = _config;
             _config.type = type;
             _config.description = description;
             _config.quota = quota;

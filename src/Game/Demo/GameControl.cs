@@ -140,7 +140,7 @@ namespace Game.Demo
 
 		void onWireCollides (GameObject _self, PhysicsEvents _evt, Collider2D _collider)
 		{
-			float xAhead = _collider.transform.localPosition.x - _self.transform.position.x;
+			float xAhead = _collider.transform.position.x - _self.transform.position.x;
 			Vector2 ballVelocity = _collider.attachedRigidbody.velocity;
 			// Launch speed from v = sqrt(2gh), taking g as 10 per gravity unit, so the ball rises
 			// about ballFloatAfterHit units whatever the current gravity; with 5 and gravity 1

@@ -49,6 +49,13 @@ namespace Game.Demo
 
 		}
 
+		void OnDestroy ()
+		{
+			EasyTouch.On_TouchStart -= onTouchStart;
+			EasyTouch.On_TouchDown -= onTouchSustain;
+			EasyTouch.On_TouchUp -= onTouchEnd;
+		}
+
 
 		void onTouchStart (Gesture g)
 		{

@@ -49,6 +49,10 @@ namespace Game.FX {
 		public void shake (Transform _target, float _duration, Vector3 _power, float _period = 0.08f)
 		{
 			gameObject.SetActive (true);
+			// A shake still running puts its target back first, so its offset is not kept as base.
+			if (_shakeTarget != null) {
+				_shakeTarget.transform.localPosition = _basePosition;
+			}
 			_shakeTarget = _target;
 			_remainingTime = _duration;
 			_shakePower = _power;

@@ -365,7 +365,10 @@ namespace Game.Objects
         }
         public void lockPosition(GameObject _source = null){
             if(_mainRigidBody != null){
-                _physicalConstraints = _mainRigidBody.constraints;
+                // A second lock keeps the constraints saved by the first.
+                if(!_isPositionLocked){
+                    _physicalConstraints = _mainRigidBody.constraints;
+                }
                 _mainRigidBody.constraints = RigidbodyConstraints2D.FreezePosition;
                 _positionLockedBy = _source;
                 _isPositionLocked = true;
@@ -376,6 +379,7 @@ namespace Game.Objects
                 // A lock with a source can only be released by that same source.
                 if(_positionLockedBy == null || _positionLockedBy == _source){
                     _mainRigidBody.constraints = _physicalConstraints;
+                    _isPositionLocked = false;
                 }
             }
         }

@@ -33,14 +33,13 @@ namespace Game.Objects
 
         /// <summary>
         /// Splitting happens before the damage is applied, so the killing hit can still spawn.
-        /// _isPhysical is not forwarded, so the base always receives true.
         /// </summary>
         public override bool getDamaged(Bullet _b, float _damage, bool _isPhysical = true){
             if(_damage > 0 && _spawnedTimes < maxSpawnTimes){
                 _spawnedTimes++;
                 split();
             }
-            return base.getDamaged(_b,_damage);
+            return base.getDamaged(_b,_damage,_isPhysical);
         }
         protected void split(){
             _orderedInnerObjects = (GameObject[]) innerObjects.Clone();

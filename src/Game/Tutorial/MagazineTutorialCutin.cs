@@ -35,8 +35,8 @@ namespace Game.Tutorial
 			gameController.onMagazineTutorialActive();
 
 			_closeRequested = false;
-			// _canClose is already true here, so closing is gated by _closeRequested alone.
-			_canClose = true;
+			// Close requests are ignored until markAsClosable has waited its delay.
+			_canClose = false;
 			StartCoroutine(markAsClosable());
 		}
 

@@ -89,6 +89,7 @@ namespace Game.UI {
 							lbQuestClearQuota[i].text = item.quota.ToString();
 						}
 						gQuestNormal[i].SetActive(false);
+						gQuestClear[i].SetActive(true);
 					} else {
 						lbQuestNormal[i].text = item.description;
 
@@ -101,6 +102,7 @@ namespace Game.UI {
 						}
 
 						gQuestClear[i].SetActive(false);
+						gQuestNormal[i].SetActive(true);
 					}
 				} else {
 					gQuestNormal[i].SetActive(false);

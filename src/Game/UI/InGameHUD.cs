@@ -36,6 +36,8 @@ namespace Game.UI
 			if (_bestScore > 0)
 			{
 				updateBestScoreCounter(_bestScore);
+				bestScoreTitle.gameObject.SetActive(true);
+				bestScorePBTitle.gameObject.SetActive(false);
 			}
 			else
 			{

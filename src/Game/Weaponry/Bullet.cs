@@ -283,7 +283,7 @@ namespace Game.Weaponry
 				{
 					// For hostile objects, the new velocity goes to onHitBy; only other bodies get
 					// it set directly here.
-					obj.onHitBy(this, _against, v, this.damage, this.damageMultiplier);
+					obj.onHitBy(this, _against, v, d, this.damageMultiplier);
 					inflictSpecialEffect(obj);
 					reportHitToWeapon(obj);
 					this.life -= obj.damageToBullet;

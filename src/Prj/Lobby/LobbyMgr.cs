@@ -771,7 +771,7 @@ namespace Prj.Lobby
                 int li_id = weaponSort_list[GLOBAL.iWeaponIdx.ToString()].id;
                 InitWeapon();
 
-                for (int li_i = 1; li_i < weaponSort_list.Count; li_i++)
+                for (int li_i = 1; li_i <= weaponSort_list.Count; li_i++)
                 {
                     if (li_id == weaponSort_list[li_i.ToString()].id)
                     {
@@ -871,7 +871,7 @@ namespace Prj.Lobby
                 //전에 사용한거랑 다르면 바꿈
                 if (SendInfoMgr.Inst.iSelectWeaponId != weaponSort_list[GLOBAL.iWeaponIdx.ToString()].id)
                 {
-                    for (int li_i = 1; li_i < weaponSort_list.Count; li_i++)
+                    for (int li_i = 1; li_i <= weaponSort_list.Count; li_i++)
                     {
                         if (SendInfoMgr.Inst.iSelectWeaponId == weaponSort_list[li_i.ToString()].id)
                         {
@@ -1158,7 +1158,7 @@ namespace Prj.Lobby
             
             InitWeapon();
 
-            for (int li_i = 1; li_i < weaponSort_list.Count; li_i++)
+            for (int li_i = 1; li_i <= weaponSort_list.Count; li_i++)
             {
                 if (li_id == weaponSort_list[li_i.ToString()].id)
                 {

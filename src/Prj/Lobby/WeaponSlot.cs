@@ -24,14 +24,10 @@ namespace Prj.Lobby
 
         public void SetWeapon(int iGrade, string sPrefabName, int _iIdx, bool _bPurchased)
         {
-            // Assumes gGrade has at least five entries. Only non-matching grades are switched off,
-            // so the matching grade object keeps whatever active state it already had.
+            // Assumes gGrade has at least five entries. Only the matching grade object is shown.
             for (int i = 0; i < 5; ++i)
             {
-                if (i != iGrade)
-                {
-                    gGrade[i].SetActive(false);
-                }
+                gGrade[i].SetActive(i == iGrade);
 
                 SprWeapon.spriteName = sPrefabName;
             }

@@ -60,7 +60,7 @@ namespace Prj.Manager
         {
             // First the selection is topped up from uncleared configured challenges. It is capped
             // at the number still available, so with two uncleared and none selected only two are
-            // added.
+            // added, and with every uncleared one already selected none.
             if (GLOBAL.iSelectChallengeList.Count != 3)
             {
                 int iPossibleCount = GetPossibleChallengeCount();
@@ -122,8 +122,8 @@ namespace Prj.Manager
         }
 
         /// <summary>
-        /// Counts uncleared challenges by walking ChallengeListIdx, which is kept the same length
-        /// as bChallengeList.
+        /// Counts uncleared challenges not yet selected by walking ChallengeListIdx, which is kept
+        /// the same length as bChallengeList.
         /// </summary>
         int GetPossibleChallengeCount()
         {
@@ -131,7 +131,7 @@ namespace Prj.Manager
 
             for (int i = 0; i < GLOBAL.bChallengeList.Count; ++i)
             {
-                if (GLOBAL.bChallengeList[GLOBAL.ChallengeListIdx[i]] == false)
+                if (GLOBAL.bChallengeList[GLOBAL.ChallengeListIdx[i]] == false && !GLOBAL.iSelectChallengeList.Contains(GLOBAL.ChallengeListIdx[i]))
                 {
                     iCount += 1;
                 }

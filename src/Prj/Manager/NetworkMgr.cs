@@ -56,8 +56,8 @@ namespace Prj.Manager
 
         public void setPost(string url, Dictionary<string, object> post, DEFINE.NETWORK type, bool _bZip, bool _bLoading = true)
         {
-            // While a request is queued but not yet sent, further calls are dropped, not queued.
-            if (bNetwork) { return; }
+            // While a request is queued or in flight, further calls are dropped, not queued.
+            if (bNetwork || GLOBAL.bConnect) { return; }
 
             bLoading = _bLoading;
 
@@ -80,7 +80,7 @@ namespace Prj.Manager
 
         IEnumerator POST_HTTP(string url, Dictionary<string, object> post)  //-> all POST
         {
-            HTTPRequest webHttp = new HTTPRequest(new Uri(url), HTTPMethods.Get);
+            HTTPRequest webHttp = new HTTPRequest(new Uri(url), HTTPMethods.Post);
 
             foreach (KeyValuePair<string, object> item in post)
             {

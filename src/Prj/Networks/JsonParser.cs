@@ -175,7 +175,7 @@ namespace Prj.Networks {
 				}
 
 				//10000 이상을 찾아서 추가
-				for (int i = 0; i < gameInfoLocal.challenge_config.Count; ++i)
+				for (int i = 0; gameInfoLocal != null && i < gameInfoLocal.challenge_config.Count; ++i)
 				{
 					if (gameInfoLocal.challenge_config[i].id >= 10000)
 					{

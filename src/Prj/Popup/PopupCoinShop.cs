@@ -85,6 +85,7 @@ namespace Prj.Popup
 
         //광고
         public void ReturnAd(bool _bSuccess) {
+            if (!_bSuccess) return;
             ELNOVO.Global.GLOBAL.iCoin += ELNOVO.Global.DEFINE.AD_SHOP_COIN;
 
 			ELNOVO.Manager.DataMgr.Inst.SaveData();

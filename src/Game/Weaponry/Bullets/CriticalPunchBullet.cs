@@ -47,11 +47,7 @@ namespace Game.Weaponry.Bullets
             return base.onCriticalHit( _against );
         }
 
-        /// <summary>
-        /// Declared without override, so it hides the base method and runs only when called through
-        /// this type.
-        /// </summary>
-        protected virtual void playHitSFX()
+        protected override void playHitSFX()
         {
             if ( _lastHitWasCritical )
             {

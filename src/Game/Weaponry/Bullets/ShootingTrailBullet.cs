@@ -34,9 +34,8 @@ namespace Game.Weaponry.Bullets
 					{
 						var parentVelocity = getBulletVelocity();
 						
-						// Atan2 measures from +x, while trail angles measure from +y, so relative
-						// mode adds the two conventions together as they are.
-						var parentAngle = Mathf.Atan2(parentVelocity.y, parentVelocity.x);
+						// The parent's heading in the same convention: 0 along +y, positive toward -x.
+						var parentAngle = Mathf.Atan2(-parentVelocity.x, parentVelocity.y);
 						parentAngle *= Mathf.Rad2Deg;
 						
 						angle += parentAngle;

@@ -18,8 +18,8 @@ namespace Game.Weaponry.Bullets
 		{
 			base.Start();
 			
-			// Only the most recently started shield is kept in Instance. destroySelf clears it,
-			// even if a newer shield had replaced it.
+			// Only the most recently started shield is kept in Instance. destroySelf clears it only
+			// while it is still that shield.
 			Instance = this;
 		}
 		
@@ -41,7 +41,7 @@ namespace Game.Weaponry.Bullets
 		{
 			base.destroySelf(_byCollision);
 			
-			Instance = null;
+			if (Instance == this) Instance = null;
 		}
 		
 		protected override void destroySelfOnCollide(Rigidbody2D _against)

@@ -58,9 +58,7 @@ namespace Game.Weaponry.Bullets
 				
 					var dir = new Vector2(-waveVelocity * angleX,  waveVelocity * angleY);
 					
-					// Both trails are rotated by +waveSpreadAngle, even the one fired at the
-					// negative angle.
-					setBulletVelocityAndLife(bulletGO, dir, waveSpreadAngle, waveLifeTime);
+					setBulletVelocityAndLife(bulletGO, dir, -waveSpreadAngle, waveLifeTime);
 					
 					bulletGO.transform.position = transform.position + vector;
 				}

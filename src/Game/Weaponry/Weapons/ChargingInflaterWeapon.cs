@@ -73,9 +73,7 @@ namespace Game.Weaponry.Weapons {
               applyCharge(_holdingShot, _sustainedCharge);
             }
           } else {
-            if (_sustainedCharge > 0f) {
-              release();
-            }
+            release();
           }
         } else {
           // Covers a bullet that was never created or was destroyed while held.

@@ -22,9 +22,11 @@ namespace Game.Weaponry.Weapons
 			base.onWeaponEnabled (_worldPoint, _weaponIndex);
 			
 			if(levelProps != null && levelProps.Length > 0) {
-				// Level 0 props are applied on enable, but _currentLevel is not reset here, so
-				// levels already reached stay above 0.
+				// Level 0 props are applied on enable, then the levels already reached again.
 				applyProps(levelProps[0]);
+				for(int i = 1; i <= _currentLevel; i++) {
+					applyProps(levelProps[i]);
+				}
 			}
 		}
 		

@@ -66,10 +66,6 @@ namespace Game.Weaponry.Weapons
 			fireAngleJittering = Mathf.Lerp(_baseFireAngleJittering, maxFireAngleJittering, _currentHoldingTime / maxHoldingDuration);
 			
 			base.fire (_worldPoint);
-			
-			// base.fire counts the challenge as well, so each shot from this weapon is counted
-			// more than once.
-			countWeaponFireChallenge();
 		}
 		
 		protected override void reload() {

@@ -129,7 +129,7 @@ namespace Game.Weaponry.Weapons
                             applyCharge(_holdingShot, _sustainedCharge);
                         }
                     }
-                    else if (_sustainedCharge > 0f)
+                    else
                     {
                         release();
                     }

@@ -155,7 +155,7 @@ namespace Game.Weaponry.Weapons
                 {
 
                 }
-                else if (allowNonEmptyReload || _currentMagazine <= 0)
+                else if (allowNonEmptyReload || _currentMagazine < magazineCostToCreate)
                 {
                     if (_currentMagazine < magazineSize)
                     {

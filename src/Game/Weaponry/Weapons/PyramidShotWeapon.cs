@@ -83,9 +83,9 @@ namespace Game.Weaponry.Weapons
 
                 GameObject _fired;
 
-                // The centre bullet goes to the bullet whose final angle is within fireSpread of
-                // zero, which a nonzero fireAngle or jitter can shift.
-                if (centerBullet != null && Mathf.Abs(_angle) < fireSpread)
+                // The centre bullet goes to the one bullet whose final angle is within half a
+                // fireSpread of zero, which a nonzero fireAngle or jitter can shift.
+                if (centerBullet != null && _angle >= -fireSpread / 2f && _angle < fireSpread / 2f)
                 {
                     _fired = addBulletObject(centerBullet);
                 }

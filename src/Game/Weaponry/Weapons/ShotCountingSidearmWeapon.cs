@@ -28,10 +28,6 @@ namespace Game.Weaponry.Weapons
                     specialEffect.affect();
                 }
             }
-
-            // This adds another challenge count after the one MagazinedSidearmWeapon.fire already
-            // adds.
-            countWeaponFireChallenge();
         }
 
         public override void onWeaponEnabled(Vector3 _worldPoint, int _weaponIndex)
