@@ -58,6 +58,18 @@ public class BootTests
     }
 
     [Fact]
+    public void J2_newer_server_data_is_used_when_the_saved_data_cannot_be_read()
+    {
+        int port = Player.FreePort();
+        using var p = new Player("http://127.0.0.1:" + port + "/");
+        using var server = new DataServer("http://127.0.0.1:" + port + "/", ServedData(p, 20000));
+        File.WriteAllText(Application.persistentDataPath + "infodata", "not game data");
+        p.Start();
+        Assert.True(p.Logged("server data get"));
+        Assert.Equal("IntroScene", p.Scene);
+    }
+
+    [Fact]
     public void Server_data_that_is_not_newer_than_the_stored_version_loses_to_the_local_data()
     {
         int port = Player.FreePort();
@@ -126,6 +138,19 @@ public class BootTests
         p.Start();
         Assert.Equal(ids, GLOBAL.iSelectChallengeList);
         Assert.All(ids, id => Assert.True(JsonParser.ArrChallengeConfig.ContainsKey(id)));
+        Assert.NotEqual(JsonParser.ArrChallengeConfig[1].clone(9).challengeID, JsonParser.ArrChallengeConfig[1].clone(9).challengeID);
+    }
+
+    [Fact]
+    public void J4_an_empty_slot_with_every_open_quest_already_chosen_is_filled_by_a_clone()
+    {
+        using var p = new Player().Start();
+        ChallengeMgr.Inst.CompleteChallenges(JsonParser.ArrChallengeConfig.Keys.Where(id => id < 7).ToList());
+        GLOBAL.iSelectChallengeList.Clear();
+        GLOBAL.iSelectChallengeList.AddRange(new[] { 7, 8 });
+        ChallengeMgr.Inst.SetChallenges();
+        Assert.Equal(new[] { 7, 8 }, GLOBAL.iSelectChallengeList.Take(2));
+        Assert.True(GLOBAL.iSelectChallengeList[2] >= 10000);
     }
 
     [Fact]

@@ -82,6 +82,16 @@ public class GameTests
         Assert.Equal(26, TurretManager.Inst.turrets[0].weaponID);
         Assert.Equal(new[] { 1, 2, 3 }, GameResult.lastGame.challenges.Select(c => c.challengeConfig.challengeID));
         Assert.False(GameResult.lastGame.isTutorialPlay);
+
+        var slide = Control.gameStartSlide;
+        ChallengeMgr.Inst.CompleteChallenges(new System.Collections.Generic.List<int> { 1 });
+        slide.show(GameResult.lastGame.challenges);
+        Assert.True(slide.gQuestClear[0].activeSelf);
+        var hud = Control.inGameHUD;
+        hud.updateScoreCounter(GLOBAL.iBestScore + 100);
+        hud.reset(0, 0, GLOBAL.iBestScore + 100);
+        Assert.True(hud.bestScoreTitle.gameObject.activeSelf);
+        Assert.False(hud.bestScorePBTitle.gameObject.activeSelf);
     }
 
     [Fact]
@@ -146,6 +156,13 @@ public class GameTests
     public void J36_an_object_reaching_the_ground_ends_the_round_and_offers_to_continue()
     {
         using var p = new Player().StartRound();
+        var stage = Control.screenShakerTarget;
+        var still = stage.localPosition;
+        Control.screenShaker.shake(stage, 0.3f, new Vector3(0f, 0.5f, 0f));
+        p.Do("wait 0.02");
+        Control.screenShaker.shake(stage, 0.3f, new Vector3(0f, 0.5f, 0f));
+        p.Do("wait 0.5");
+        Assert.Equal(still, stage.localPosition);
         Place(new Vector3(9, 1.5f)).GetComponent<Rigidbody2D>().gravityScale = 1;
         p.Do("wait 2");
         Assert.False(GameControl.isPlayingGame());

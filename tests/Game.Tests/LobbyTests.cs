@@ -44,6 +44,18 @@ public class LobbyTests
     }
 
     [Fact]
+    public void J13_a_selected_weapon_in_the_last_slot_is_found_again_when_the_lobby_shows_it()
+    {
+        using var p = new Player().ToLobby();
+        foreach (int id in GLOBAL.bWeaponoPurchasedList.Keys.ToList()) GLOBAL.bWeaponoPurchasedList[id] = true;
+        DataMgr.Inst.SaveWeaponData();
+        p.ToLobby();
+        SendInfoMgr.Inst.iSelectWeaponId = Lobby.weaponSort_list[DEFINE.MAX_WEAPON.ToString()].id;
+        Lobby.SelectWeapon();
+        Assert.Equal(DEFINE.MAX_WEAPON, GLOBAL.iWeaponIdx);
+    }
+
+    [Fact]
     public void J14_a_weapon_is_bought_with_enough_coins_and_refused_with_too_few()
     {
         using var p = new Player().ToLobby();
@@ -75,6 +87,7 @@ public class LobbyTests
         Assert.False(GLOBAL.bDailyRewardShow);
         p.Do("click Btn_Comeback");
         Assert.Equal(DEFINE.LOBBY.WEAPON, Lobby.iLobbyIdx);
+        Assert.True(Enumerable.Range(0, 20).Select(_ => ELNOVO.util.Utils.RandomRange(500, 1000)).Distinct().Count() > 10);
 
         GLOBAL.sNowdate = DateTime.Now.AddDays(-1).ToString("yyyy/MM/dd");
         DataMgr.Inst.SaveData();

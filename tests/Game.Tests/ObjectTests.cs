@@ -252,6 +252,9 @@ public class ObjectTests
         caught.GetComponent<Rigidbody2D>().gravityScale = 1;
         p.Do("wait 1");
         Assert.Equal(RigidbodyConstraints2D.FreezePosition, caught.GetComponent<Rigidbody2D>().constraints);
+        caught.lockPosition(web.gameObject);
+        caught.unlockPosition(web.gameObject);
+        Assert.Equal(RigidbodyConstraints2D.None, caught.GetComponent<Rigidbody2D>().constraints);
 
         var paw = Place("FlatterPaw", new Vector3(3, 15));
         var ball = Place("Ball", new Vector3(6, 15));

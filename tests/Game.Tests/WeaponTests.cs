@@ -164,6 +164,60 @@ public class WeaponTests
         p.Do("wait 0.3", "touch 360 400", "wait 3", "release", "touch 360 400", "release");
         Assert.True(GameResult.lastGame.rewardCoins >= 5);
         Assert.IsType<HanzoBullet>(weapon.bulletToFire);
+        weapon.onWeaponEnabled(Vector3.zero, 0);
+        Assert.IsType<HanzoBullet>(weapon.bulletToFire);
+    }
+
+    [Fact]
+    public void A_pyramid_volley_of_two_has_one_centre_bullet()
+    {
+        using var p = new Player().Calm(weapon: 13);
+        p.Do("touch 360 400", "release", "wait 0.3");
+        Assert.Equal(3, Bullets.OfType<PlainBullet>().Count());
+        Assert.Equal(3, Bullets.OfType<WaveBullet>().Count());
+    }
+
+    [Fact]
+    public void A_trail_fired_relative_to_its_bullet_follows_the_bullets_heading()
+    {
+        using var p = new Player().Calm();
+        var shot = (ShootingTrailBullet)Shot("ShootingTrail");
+        shot.trailFireAngleIsRelativeToParent = true;
+        shot.trailFireAngle = shot.trailFireAngleIncrement = 0;
+        shot.transform.position = new Vector3(9, 5);
+        shot.setBulletVelocity(new Vector2(0, 20));
+        p.Do("wait 0.3");
+        var trail = Bullets.First(b => b.GetType() == typeof(TrailBullet)).getBulletVelocity();
+        Assert.True(trail.y > 10 * Mathf.Abs(trail.x));
+    }
+
+    [Fact]
+    public void The_fizz_reloads_once_its_magazine_is_too_low_for_a_new_bottle()
+    {
+        using var p = new Player().Calm(weapon: 24);
+        UnlimitedMagazineBoost.setTutorialState(false);
+        for (int i = 0; i < 4; i++) p.Do("touch 360 400", "wait 2.5", "release", "wait 0.5");
+        p.Do("wait 5");
+        int before = Bullets.Length;
+        p.Do("touch 360 400", "wait 0.1");
+        Assert.Equal(before + 1, Bullets.Length);
+    }
+
+    [Fact]
+    public void A_spray_or_shot_counter_shot_counts_for_the_fire_quest_as_one_of_its_base_weapon()
+    {
+        using var p = new Player();
+        int Counted<T>(int weapon) where T : Weapon
+        {
+            p.Calm(weapon, new[] { 5, 7, 2 });
+            foreach (var s in Object.FindObjectsOfType<MagazinedSidearmWeapon>()) s.sidearmFireChance = 0;
+            var quest = GameResult.lastGame.challenges[1];
+            int before = quest.progress;
+            Weapon<T>().fire(new Vector3(9, 5));
+            return quest.progress - before;
+        }
+        Assert.Equal(Counted<CoinLevelWeapon>(29), Counted<HoldingSprayWeapon>(15));
+        Assert.Equal(Counted<MagazinedSidearmWeapon>(17), Counted<ShotCountingSidearmWeapon>(18));
     }
 
     [Fact]
