@@ -192,6 +192,21 @@ public class WeaponTests
     }
 
     [Fact]
+    public void A_critical_punch_plays_its_critical_sound()
+    {
+        using var p = new Player().Calm();
+        var punch = (CriticalPunchBullet)Shot("CriticalPunch");
+        punch.criticalChance = 1;
+        punch.onCriticalSFX = "gb6";
+        Place(new Vector3(9, 14));
+        punch.transform.position = new Vector3(9, 12);
+        punch.setBulletVelocity(new Vector2(0, 20));
+        ELNOVO.Manager.SoundMgr.Inst.sfxObjects.Clear();
+        p.Do("wait 0.3");
+        Assert.Contains(ELNOVO.Manager.SoundMgr.Inst.sfxObjects, o => o.GetComponent<AudioSource>().clip.name == "gb6");
+    }
+
+    [Fact]
     public void The_fizz_reloads_once_its_magazine_is_too_low_for_a_new_bottle()
     {
         using var p = new Player().Calm(weapon: 24);
