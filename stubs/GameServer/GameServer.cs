@@ -1,6 +1,7 @@
 // Stand-in for the game's server on this machine: answers data.php (fields zip, device,
 // userversion, dv, locale) with the game data JSON read from the file that ships with the game,
-// gzipped when zip=1; the fields come as a POST form body or as GET query parameters. Usage: GameServer [URL-prefix] [data.json]
+// gzipped when zip=1; the fields come as a POST form body or as GET query parameters.
+// Usage: GameServer [URL-prefix] [data.json]
 using System;
 using System.IO;
 using System.IO.Compression;
