@@ -246,8 +246,6 @@ namespace ELNOVO.util
 		/// </summary>
 		public Texture2D GetPartialScreenshot(CaptureMethod method, Rect _areaToCapture, Camera[] _targetCams = null)
 		{
-			float screenAspect = (float)Screen.width / (float)Screen.height;
-
 			if (method == CaptureMethod.ReadPixels_Synch) {
 				Texture2D screenShot = new Texture2D ((int)_areaToCapture.width, (int)_areaToCapture.height, TextureFormat.RGB24, false);
 				screenShot.ReadPixels ( _areaToCapture, 0, 0);
