@@ -109,8 +109,8 @@ namespace Game.Weaponry.Weapons {
     }
     
     private bool fireLasers(Vector3 _worldPoint) {
-      // Lasers always spawn at a fixed height of 7 under the finger.
-      Vector3 _fp = new Vector3(_worldPoint.x, 7f, _worldPoint.z);
+      // Lasers always spawn at the fixed BASE_FIRE_HEIGHT under the finger.
+      Vector3 _fp = new Vector3(_worldPoint.x, BASE_FIRE_HEIGHT, _worldPoint.z);
       float _fa = fireLaserAngle;
       int _fired = 0;
       

@@ -51,7 +51,7 @@ namespace Game.Weaponry.Weapons {
               _shieldActivated = false;
               _sustainedCharge = 0f;
             } else {
-              _currentChargeShieldBullet.transform.position = new Vector3(_firePoint.x, 7f, _firePoint.z);
+              _currentChargeShieldBullet.transform.position = new Vector3(_firePoint.x, BASE_FIRE_HEIGHT, _firePoint.z);
             }
           } else {
             if (_sustainedCharge >= chargeShieldBuildTime) {
@@ -84,7 +84,7 @@ namespace Game.Weaponry.Weapons {
     }
     
     public override void fire(Vector3 _worldPoint) {
-      Vector3 _fp = new Vector3(_worldPoint.x, 7f, _worldPoint.z);
+      Vector3 _fp = new Vector3(_worldPoint.x, BASE_FIRE_HEIGHT, _worldPoint.z);
       float _fa = fireAngle + UnityEngine.Random.Range(-fireAngleJittering, fireAngleJittering);
       for (int i = 0; i < _fireAmount; ++i) {
         // Shots fan symmetrically around the jittered angle; 3 shots with spread 10 go at -10, 0
@@ -120,7 +120,7 @@ namespace Game.Weaponry.Weapons {
     }
 
     public void makeShieldBullet(Vector3 _worldPoint) {
-      Vector3 _fp = new Vector3(_worldPoint.x, 7f, _worldPoint.z);
+      Vector3 _fp = new Vector3(_worldPoint.x, BASE_FIRE_HEIGHT, _worldPoint.z);
       _currentChargeShieldBullet = addBulletObject(chargeShieldBullet);
       _currentChargeShieldBullet.transform.position = _fp;
     }

@@ -62,7 +62,7 @@ namespace Game.Weaponry.Weapons
 							}
 							else {
 								//그렇지 않다면 위치 조정. 항상 고정된 높이를 가는다.
-								_currentChargeShieldBullet.transform.position = new Vector3(_firePoint.x, 7.0f, _firePoint.z);
+								_currentChargeShieldBullet.transform.position = new Vector3(_firePoint.x, BASE_FIRE_HEIGHT, _firePoint.z);
 							}
 						}
 						//충전이 다 되지 않았다면.
@@ -148,7 +148,7 @@ namespace Game.Weaponry.Weapons
 		
 		public void makeShieldBullet(Vector3 _worldPoint) {
 			//This weapon called in onPhysicsFrame, Addbullet does works well at onReleaseFrame.
-			var _firePointAdjusted = new Vector3(_worldPoint.x, 7.0f, _worldPoint.z);
+			var _firePointAdjusted = new Vector3(_worldPoint.x, BASE_FIRE_HEIGHT, _worldPoint.z);
 			_currentChargeShieldBullet = addBulletObject(chargeShieldBullet);
 			_currentChargeShieldBullet.transform.position = _firePointAdjusted;
 		}

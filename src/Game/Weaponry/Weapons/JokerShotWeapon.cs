@@ -29,7 +29,7 @@ namespace Game.Weaponry.Weapons
 				_currentMagazine = 0;
 			}
 			//Target fire point.
-			var _firePointAdjusted = new Vector3(_worldPoint.x, 7.0f, _worldPoint.z);
+			var _firePointAdjusted = new Vector3(_worldPoint.x, BASE_FIRE_HEIGHT, _worldPoint.z);
 			float _baseAngle = fireAngle + UnityEngine.Random.Range(-fireAngleJittering, fireAngleJittering);
 			//Shot amount is amount of 'Increased' one frame.
 			for(int i = 0 ; i < _currentShotAmount ; i ++) {

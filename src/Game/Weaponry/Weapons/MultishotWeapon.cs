@@ -17,8 +17,8 @@ namespace Game.Weaponry.Weapons
         
         public override void fire(Vector3 _worldPoint)
         {
-            // The spawn height is fixed at 7 instead of the touch y.
-            Vector3 _firePoint = new Vector3(_worldPoint.x, 7f, _worldPoint.z);
+            // The spawn height is fixed at BASE_FIRE_HEIGHT instead of the touch y.
+            Vector3 _firePoint = new Vector3(_worldPoint.x, BASE_FIRE_HEIGHT, _worldPoint.z);
             
             float _baseAngle = fireAngle + UnityEngine.Random.Range(-fireAngleJittering, fireAngleJittering);
             for (int i = 0; i < _fireAmount; i++)

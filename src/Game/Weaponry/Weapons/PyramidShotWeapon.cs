@@ -67,7 +67,7 @@ namespace Game.Weaponry.Weapons
             // Decremented here as well, so a direct fire call also uses up a burst step.
             _remainingBurst--;
 
-            Vector3 _firePoint = new Vector3(_worldPoint.x, 7f, _worldPoint.z);
+            Vector3 _firePoint = new Vector3(_worldPoint.x, BASE_FIRE_HEIGHT, _worldPoint.z);
             
             float _baseAngle = fireAngle + UnityEngine.Random.Range(-fireAngleJittering, fireAngleJittering);
             for (int i = 0; i < _fireAmount; i++)
