@@ -244,7 +244,7 @@ namespace Game.Weaponry.Weapons
                 9999f,
                 getLerp(_charge, minDamage, maxDamage));
 
-            if ((_b as Bullet) is Bullets.SeparatedExplosiveBullet)
+            if (_b is Bullets.SeparatedExplosiveBullet)
             {
                 Bullets.SeparatedExplosiveBullet _e = _b as Bullets.SeparatedExplosiveBullet;
                 _e.scalingPart.localScale = getLerp(_charge, minScale, maxScale);
@@ -275,11 +275,11 @@ namespace Game.Weaponry.Weapons
             }
             float _angle = fireAngle + UnityEngine.Random.Range(-_angleJitter, _angleJitter);
 
-            float _cos = Mathf.Sin(Mathf.Deg2Rad * _angle);
-            float _sin = Mathf.Cos(Mathf.Deg2Rad * _angle);
+            float _sin = Mathf.Sin(Mathf.Deg2Rad * _angle);
+            float _cos = Mathf.Cos(Mathf.Deg2Rad * _angle);
 
             float _speed = getLerp(_sustainedCharge, minFireSpeed, maxFireSpeed);
-            Vector2 _velocity = new Vector2(-_speed * _cos, _speed * _sin);
+            Vector2 _velocity = new Vector2(-_speed * _sin, _speed * _cos);
 
             setBulletVelocity(_holdingShot.gameObject, _velocity);
 
