@@ -88,7 +88,7 @@ namespace Game.Boosts
 		{
 			if (Instance != null)
 			{
-				var _boost = (UnlimitedMagazineBoost)Instantiate(Instance.magazineBoostPrefab);
+				var _boost = Instantiate(Instance.magazineBoostPrefab);
 				// Time is added before addBoost, because stacking reads remainingTime of the new
 				// object.
 				_boost.addTime(_duration);
@@ -100,7 +100,7 @@ namespace Game.Boosts
 		{
 			if (Instance != null)
 			{
-				var _boost = (DoubleCoinBoost)Instantiate(Instance.coinBoostPrefab);
+				var _boost = Instantiate(Instance.coinBoostPrefab);
 				_boost.addTime(_duration);
 				Instance.addBoost(_boost);
 			}
@@ -110,7 +110,7 @@ namespace Game.Boosts
 		{
 			if (Instance != null)
 			{
-				var _boost = (DoubleScoreBoost)Instantiate(Instance.scoreBoostPrefab);
+				var _boost = Instantiate(Instance.scoreBoostPrefab);
 				_boost.addTime(_duration);
 				Instance.addBoost(_boost);
 			}

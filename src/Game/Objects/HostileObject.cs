@@ -407,7 +407,7 @@ namespace Game.Objects
                     }
                     return fx;
                 }else{
-                    fx = UnityEngine.Object.Instantiate(_fxPrefab) as GameObject;
+                    fx = UnityEngine.Object.Instantiate(_fxPrefab);
                     fx.transform.SetParent(fxContainer.transform,false);
                     if(statusFXScale != 1){
                         fx.transform.localScale = new Vector3(statusFXScale,statusFXScale,1);

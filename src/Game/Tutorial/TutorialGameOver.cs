@@ -73,7 +73,7 @@ namespace Game.Tutorial {
 		/// the fully shown state.
 		/// </summary>
 		public void reverseNGUITweens(GameObject _parent) {
-			UITweener[] _tweens = (_parent.GetComponentsInChildren<UITweener>());
+			UITweener[] _tweens = _parent.GetComponentsInChildren<UITweener>();
 
 			for(int i = 0, imax = _tweens.Length; i < imax; i++) {
 				_tweens[i].PlayReverse();

@@ -89,7 +89,7 @@ namespace Game.Weaponry.Weapons {
       for (int i = 0; i < _fireAmount; ++i) {
         // Shots fan symmetrically around the jittered angle; 3 shots with spread 10 go at -10, 0
         // and +10.
-        float _angle = fireSpread * ((float)i - ((float)_fireAmount - 1) / 2f) + _fa;
+        float _angle = fireSpread * (i - (_fireAmount - 1) / 2f) + _fa;
         float _sinAngle = Mathf.Sin(Mathf.Deg2Rad * _angle);
         float _cosAngle = Mathf.Cos(Mathf.Deg2Rad * _angle);
         Vector2 _bsp = new Vector2(_baseBulletSpeed.x * _cosAngle - _baseBulletSpeed.y * _sinAngle, _baseBulletSpeed.x * _sinAngle + _baseBulletSpeed.y * _cosAngle);
