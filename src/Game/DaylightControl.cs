@@ -91,7 +91,7 @@ namespace Game
 			// When meteors are disabled the timer still runs and is rerolled, but nothing spawns.
 			if (_meteoriteEnabled)
 			{
-				GameObject _meteorite = objectCreator.generateHostileObject(meteoriteObjectPrefab.gameObject, Vector2.zero, meteoriteSpawnRegion.randomPoint());
+				objectCreator.generateHostileObject(meteoriteObjectPrefab.gameObject, Vector2.zero, meteoriteSpawnRegion.randomPoint());
 			}
 		}
 	}

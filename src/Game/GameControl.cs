@@ -163,8 +163,7 @@ namespace Game
 				{
 					Debug.Log("SendInfoMgr.Inst.iSelectChallengeId : " + idlist[i]);
 					ChallengeConfig cc;
-					bool v = ChallengeConfig.items.TryGetValue(idlist[i], out cc);
-					if (v == true)
+					if (ChallengeConfig.items.TryGetValue(idlist[i], out cc))
 					{
 						list.Add(cc);
 					}

@@ -52,7 +52,7 @@ namespace Game.Challenge
                 //Player have finished the challenge
 				activeChallenges[i] = new ActiveChallenge(this, _challenges[i], _challenges[i].progress);
 				// Starts untimed challenges at time zero; a START_GAME one completes here.
-				bool hasStarted = activeChallenges[i].canStartChallenge(0);
+				activeChallenges[i].canStartChallenge(0);
                 if (activeChallenges[i].isCompleted)
                     _alreadyClearedChallenges++;
             }

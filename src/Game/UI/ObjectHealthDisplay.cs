@@ -71,7 +71,6 @@ namespace Game.UI
 			for (i = 0; i < totalUsingCells; i++)
 			{
 				GameObject newCell = NGUITools.AddChild(healthCellParent, healthCellGapPrefab);
-				UISprite sprite = newCell.GetComponentInChildren<UISprite>();
 				
 				Vector3 oldPos = newCell.transform.localPosition;
 				oldPos.x = i * (cellWidth + cellInterval);

@@ -74,7 +74,7 @@ namespace Game.Weaponry.Bullets
 				}
 				else if( _armStarted )
 				{
-					var collideResult = base.onCollide(_against, _collidePosition);
+					base.onCollide(_against, _collidePosition);
 							
 					// A hit during the arming delay can still use up the mine's remaining life, so
 					// it explodes instead of vanishing silently.

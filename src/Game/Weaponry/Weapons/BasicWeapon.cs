@@ -206,8 +206,7 @@ namespace Game.Weaponry.Weapons
 			int i;
 			if (this._firedShots != null)
 			{
-				int this_firedShots_length = this._firedShots.Length;
-				for (i = 0; i < this_firedShots_length; i++)
+				for (i = 0; i < this._firedShots.Length; i++)
 				{
 					if (_b.gameObject == this._firedShots[i])
 					{

@@ -100,7 +100,7 @@ namespace Game.Weaponry.Weapons {
       // Lasers fire on every frame the finger is up, but only for locks that have no missile in
       // flight.
       if (!_touchInputOnLastFrame) {       // released
-        bool _isFired = fireLasers(_firePoint);
+        fireLasers(_firePoint);
       }
       
       if (shotCounterText != null) {

@@ -105,7 +105,6 @@ namespace Game.Weaponry.Weapons {
         
         _go.transform.position = _fp;
 
-        _bsp = new Vector2(_baseBulletSpeed.x * _cosAngle - _baseBulletSpeed.y * _sinAngle, _baseBulletSpeed.x * _sinAngle + _baseBulletSpeed.y * _cosAngle);
         setBulletVelocity(_go, _bsp);
         
         setBulletLifeTimeAndDamage(_go, bulletLife, bulletLifeTime, bulletDamage);

@@ -94,10 +94,6 @@ namespace Game.Weaponry.Weapons
                     _fired = addBulletObject(bulletToFire);
                 }
                 _fired.transform.position = _firePoint;
-                
-                _speed = new Vector2(
-                    _baseBulletSpeed.x * _cos - _baseBulletSpeed.y * _sin,
-                    _baseBulletSpeed.x * _sin + _baseBulletSpeed.y * _cos);
                 setBulletVelocity(_fired, _speed);
                 setBulletLifeTimeAndDamage(_fired, bulletLife, bulletLifeTime, bulletDamage);
 
