@@ -103,8 +103,7 @@ namespace Game.UI
 
 			if (totalUsingCells > 1)
 			{
-				// The expression mixes int and float, so the division is in floating point before
-				// rounding up.
+				// Every operand is an int, so the division truncates before CeilToInt sees it.
 				return Mathf.CeilToInt((((this.maxGaugeLength - (_cellWidth * totalUsingCells)) / (totalUsingCells - 1))));
 			}
 			else
