@@ -30,7 +30,7 @@ namespace Game
 			// Negative level differences are clamped to zero, so a wave never spawns slower or
 			// with a smaller cap than its config.
 			_waveLevelDiff = _waveLevelDiffValue < 0 ? 0 : _waveLevelDiffValue;
-			cacheSpawnDdata(_wave, _waveLevelDiff);
+			cacheSpawnData(_wave, _waveLevelDiff);
 
 			if(_wave.spawnObjectAtWaveStart)
 			{
@@ -47,7 +47,7 @@ namespace Game
 			generationTimer = _activeObjectRefillInterval - _delay;
 		}
 
-		private void cacheSpawnDdata(WaveConfig _wave, int _waveLevelDiffValue = 0)
+		private void cacheSpawnData(WaveConfig _wave, int _waveLevelDiffValue = 0)
 		{
 			// Interval shrinks with difficulty: diff 10 gives 10/20, so a 2s interval becomes 1s;
 			// diff 0 keeps it unchanged.

@@ -46,8 +46,8 @@ namespace Game
         private TimeInfo mLastTime;
         private TimeSpan mTimeOffset = new TimeSpan(0);
         List<OnUpdateEvent> mFrameEvents = new List<OnUpdateEvent>();
-        PriorityQueue<EventInfo> mCurstomEvents = new PriorityQueue<EventInfo>(new EventInfoCom());
-        PriorityQueue<EventInfoDouble> mCurstomDoubleEvents = new PriorityQueue<EventInfoDouble>(new EventInfoComFloat());
+        PriorityQueue<EventInfo> mCustomEvents = new PriorityQueue<EventInfo>(new EventInfoCom());
+        PriorityQueue<EventInfoDouble> mCustomDoubleEvents = new PriorityQueue<EventInfoDouble>(new EventInfoComFloat());
 
         /// <summary>
         /// The comparison is reversed, so a later time sorts lower. Update treats Top as the
@@ -228,7 +228,7 @@ namespace Game
                 newEvent.onEvent += _event;
             }
 
-            mCurstomEvents.Push(newEvent);
+            mCustomEvents.Push(newEvent);
 
             return newEvent;
 
@@ -254,7 +254,7 @@ namespace Game
                 newEvent.onEvent += _event;
             }
 
-            mCurstomDoubleEvents.Push(newEvent);
+            mCustomDoubleEvents.Push(newEvent);
 
             return newEvent;
 
@@ -262,8 +262,8 @@ namespace Game
 
         public void Clear()
         {
-            mCurstomEvents.Clear();
-            mCurstomDoubleEvents.Clear();
+            mCustomEvents.Clear();
+            mCustomDoubleEvents.Clear();
             mFrameEvents.Clear();
         }
 
@@ -352,18 +352,18 @@ namespace Game
                 }
             }
 
-            while (mCurstomEvents.Count > 0)
+            while (mCustomEvents.Count > 0)
             {
-                var top = mCurstomEvents.Top();
+                var top = mCustomEvents.Top();
                 if (mCurTime.secondL >= top.mNextEventSecond)
                 {
-                    mCurstomEvents.Pop();
+                    mCustomEvents.Pop();
                     // A repeating timer with a positive period that fell behind is pushed back and
                     // fires again in this same call, once per missed period.
                     if (top.Exc(mCurTime))
                     {
                         top.mNextEventSecond += top.mSecondPerEvent;
-                        mCurstomEvents.Push(top);
+                        mCustomEvents.Push(top);
                     }
                 }
                 else
@@ -372,16 +372,16 @@ namespace Game
                 }
             }
 
-            while (mCurstomDoubleEvents.Count > 0)
+            while (mCustomDoubleEvents.Count > 0)
             {
-                var top = mCurstomDoubleEvents.Top();
+                var top = mCustomDoubleEvents.Top();
                 if (mCurTime.secondD >= top.mNextEventSecond)
                 {
-                    mCurstomDoubleEvents.Pop();
+                    mCustomDoubleEvents.Pop();
                     if (top.Exc(mCurTime))
                     {
                         top.mNextEventSecond += top.mSecondPerEvent;
-                        mCurstomDoubleEvents.Push(top);
+                        mCustomDoubleEvents.Push(top);
                     }
                 }
                 else

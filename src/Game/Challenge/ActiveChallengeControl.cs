@@ -130,7 +130,7 @@ namespace Game.Challenge
             }
         }
 
-        void onBasicWEaponFire()
+        void onBasicWeaponFire()
         {
             if (activeChallenges != null)
             {
@@ -228,7 +228,7 @@ namespace Game.Challenge
 
         public static void checkBasicWeaponFire()
         {
-            ME.onBasicWEaponFire();
+            ME.onBasicWeaponFire();
         }
     }
 }

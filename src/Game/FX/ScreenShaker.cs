@@ -25,8 +25,8 @@ namespace Game.FX {
 
 					// Phase within the current period, from 0 to 1; with a 0.08 s period and 0.1 s
 					// elapsed it is 0.25, which is the peak of the sine.
-					float thta = (_elapsedTime % _shakePeriod) / (float)_shakePeriod;
-					float sin = Mathf.Sin (thta * Mathf.PI * 2);
+					float phase = (_elapsedTime % _shakePeriod) / _shakePeriod;
+					float sin = Mathf.Sin (phase * Mathf.PI * 2);
 					Vector3 power = _shakePower * sin;
 					_shakeTarget.transform.localPosition = _basePosition + power;
 				} else {

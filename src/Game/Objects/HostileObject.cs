@@ -265,19 +265,19 @@ namespace Game.Objects
                 // Ratio resist is applied before fixed resist. Any positive remainder is raised to
                 // at least 1 before the multiplier, so weak hits still hurt; e.g. 5 * (1 - 0.5) -
                 // 2 = 0.5 becomes 1.
-                var damageClampped =  _damage * (1-r_prop.damageRatioResist) - r_prop.damageFixedResist;
-                if(damageClampped <= 0){
-                    damageClampped = 0;
-                }else if(damageClampped < 1){
-                    damageClampped = 1;
+                var damageClamped =  _damage * (1-r_prop.damageRatioResist) - r_prop.damageFixedResist;
+                if(damageClamped <= 0){
+                    damageClamped = 0;
+                }else if(damageClamped < 1){
+                    damageClamped = 1;
                 }
-                damageClampped *= r_prop.damageMultiplier;
+                damageClamped *= r_prop.damageMultiplier;
                 // Damage is always a whole number.
-                damageClampped = Mathf.Floor(damageClampped);
+                damageClamped = Mathf.Floor(damageClamped);
                 if(invulnerabilityDuration <= 0){
                     // Reported damage is capped at remaining health so overkill is not counted.
-                    float realDamage = damageClampped > _health ? _health : damageClampped;
-                    bool isKilled = getDamaged(_b,damageClampped);
+                    float realDamage = damageClamped > _health ? _health : damageClamped;
+                    bool isKilled = getDamaged(_b,damageClamped);
                     if(realDamage > 0){
                         // Any real damage releases a position lock held by the same source or by
                         // no source.

@@ -78,11 +78,11 @@ namespace Game.Objects
                 return null;
             }
         }
-        public override void applyDifficulty(int _wabeDifference = 0){
+        public override void applyDifficulty(int _waveDifference = 0){
             // One extra split per started block of wave difference, e.g. difference 4 with 3 per
             // item adds 2. Health is raised to at least maxSpawnTimes without using the
             // health-increment ratio.
-            maxSpawnTimes += Mathf.CeilToInt(_wabeDifference / (float)requiredWaveDiffPerItemAmount);
+            maxSpawnTimes += Mathf.CeilToInt(_waveDifference / (float)requiredWaveDiffPerItemAmount);
             if(maxHealth < maxSpawnTimes){
                 setMaxHealth(maxSpawnTimes);
             }

@@ -72,14 +72,14 @@ namespace Game.Objects
                 return null;
             }
         }
-        public override void applyDifficulty(int _wabeDifference = 0){
+        public override void applyDifficulty(int _waveDifference = 0){
             int prev = spawnAmount;
             if(prev == -1){
                 prev = innerObjects.Length;
             }
             // -1 means one per inner object before the wave bonus is added; e.g. 3 items and
             // difference 5 with 4 per item gives 5. Health is not scaled.
-            spawnAmount = prev + Mathf.CeilToInt(_wabeDifference / (float)requiredWaveDiffPerItemAmount);
+            spawnAmount = prev + Mathf.CeilToInt(_waveDifference / (float)requiredWaveDiffPerItemAmount);
         }
     }
 }

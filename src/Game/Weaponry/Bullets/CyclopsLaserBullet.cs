@@ -27,10 +27,10 @@ namespace Game.Weaponry.Bullets
         {
             base.onFixedUpdate();
 
-            findLowsetTarget();
+            findLowestTarget();
         }
 
-        private void findLowsetTarget()
+        private void findLowestTarget()
         {
             float laserWidth = getLaserWidth();
             // Rays evenly span the width, ends included: width 2 with interval 1 gives 3 rays at
