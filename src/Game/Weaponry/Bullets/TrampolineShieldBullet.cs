@@ -4,8 +4,6 @@ using UnityEngine;
 
 using Game.Objects;
 
-using Type = System.Type;
-
 namespace Game.Weaponry.Bullets
 {
 	public class TrampolineShieldBullet : Bullet
