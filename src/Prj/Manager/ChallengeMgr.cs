@@ -35,7 +35,7 @@ namespace Prj.Manager
                 }
             }
 
-            SetShffleChallengeList();
+            SetShuffleChallengeList();
             SetChallenges();
         }
 
@@ -43,7 +43,7 @@ namespace Prj.Manager
         /// The first three configured challenges are left out of the shuffle pool. Once the pool is
         /// empty it is refilled and reshuffled, so repeats only begin after a full pass.
         /// </summary>
-        void SetShffleChallengeList()
+        void SetShuffleChallengeList()
         {
 
             if (GLOBAL.ChallengeShuffleListIdx.Count == 0)
@@ -108,7 +108,7 @@ namespace Prj.Manager
                     // The used pool entry is removed and the pool refilled if that emptied it, so
                     // the next loop pass always has an entry to read.
                     GLOBAL.ChallengeShuffleListIdx.RemoveAt(GLOBAL.ChallengeShuffleListIdx.Count - 1);
-                    SetShffleChallengeList();
+                    SetShuffleChallengeList();
 
                 }
 

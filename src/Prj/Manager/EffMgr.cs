@@ -14,7 +14,7 @@ namespace Prj.Manager
         public UILabel lbLoading;   
 
         bool bShow = false;
-        bool bChage = true;   
+        bool bChange = true;   
 
         //----------------------------------------------------------------------
 
@@ -26,7 +26,7 @@ namespace Prj.Manager
             gLoading.SetActive(false);
 
             bShow = false;
-            bChage = true;
+            bChange = true;
         }
 
         public void StartCoinEff()
@@ -36,14 +36,14 @@ namespace Prj.Manager
         }
 
         /// <summary>
-        /// With _bChage true the label shows scene load progress; with it false it shows fixed
+        /// With _bChange true the label shows scene load progress; with it false it shows fixed
         /// text.
         /// </summary>
-        public void SetLoading(bool _bShow, bool _bChage = true)
+        public void SetLoading(bool _bShow, bool _bChange = true)
         {
             gLoading.SetActive(_bShow);
 
-            bChage = _bChage;
+            bChange = _bChange;
             bShow = _bShow;
         }
 
@@ -54,7 +54,7 @@ namespace Prj.Manager
         {
             if (bShow)
             {
-                if (bChage)
+                if (bChange)
                 {
                     lbLoading.text = SceneMgr.Inst.GetProgress();
                 }

@@ -15,7 +15,7 @@ namespace Prj.Popup
         public GameObject gContinue;
         public UILabel lbCoin;
 
-        private bool bAleadyGet;
+        private bool bAlreadyGet;
         private int iToday;
         public override void OnShowPopup(bool callback)
         {
@@ -31,7 +31,7 @@ namespace Prj.Popup
 
             lbCoin.text = ELNOVO.util.Utils.formatNumber2(ELNOVO.Global.GLOBAL.iCoin);
             gContinue.SetActive(false);
-            bAleadyGet = false;
+            bAlreadyGet = false;
         }
 
         public override void OnHidePopup(bool callback)
@@ -88,12 +88,12 @@ namespace Prj.Popup
         {
             Debug.Log("TouchClose");
 
-            if (bAleadyGet)
+            if (bAlreadyGet)
                 return;
 
             // Set before anything else so repeated taps during the one-second coroutine cannot
             // claim twice.
-            bAleadyGet = true;
+            bAlreadyGet = true;
             // Assumes iRewardDay lies in 0..6 and rDay has at least seven entries; a larger day
             // throws here.
             rDay[iToday].PlayReward();
