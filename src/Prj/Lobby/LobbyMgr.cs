@@ -218,7 +218,7 @@ namespace Prj.Lobby
             // weaponSort_list[i]. SelectWeapon and the buy handler rely on that offset.
             for (int li_i = 1; li_i < DEFINE.MAX_WEAPON + 1; li_i++)
             {
-                GameObject obj = Instantiate(gWeaponPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+                GameObject obj = Instantiate(gWeaponPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
                 obj.transform.parent = gWeaponGrid.transform;
                 obj.transform.localPosition = new Vector3(0f, 0f, 0f);
                 obj.transform.localScale = new Vector3(1f, 1f, 1f);
